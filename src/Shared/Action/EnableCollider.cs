@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections;
+
+namespace Shared.Action
+{
+    /// <summary>
+    /// Turns on the target collider. It fails if there is no target.
+    /// </summary>
+    public class EnableCollider : ActionBehavior
+    {
+        [SerializeField]
+        ActionTarget _target = ActionTarget.Create<Collider>();
+
+        public Collider Target
+        {
+            get { return _target.getObject<Collider>(this); }
+            set { _target.setObject(value); }
+        }
+
+        protected override IEnumerator updateAction()
+        {
+            bool didSucceed = false;
+            Collider target = Target;
+            if (target != null)
+            {
+                didSucceed = true;
+                target.enabled = true;
+            }
+
+            // The action ends before its first yield, so a sequence can go straight on in the same
+            // frame.
+            endAction(didSucceed);
+
+            yield return null;
+        }
+    }
+}

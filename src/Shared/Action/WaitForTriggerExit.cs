@@ -1,0 +1,13 @@
+namespace Shared.Action
+{
+    /// <summary>
+    /// Waits for an object to leave the trigger.
+    /// </summary>
+    public class WaitForTriggerExit : WaitForTrigger
+    {
+        protected override bool getIsTriggerEnter()
+        {
+            return false;
+        }
+    }
+}

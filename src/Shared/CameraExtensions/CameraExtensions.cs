@@ -1,0 +1,129 @@
+using UnityEngine;
+
+namespace Shared.CameraExtensions
+{
+	public static class CameraExtensions
+	{
+		public static ClipPlanePoints ClipPlaneAtNear(this Camera camera, Vector3 pos)
+		{
+			var clipPlanePoints = new ClipPlanePoints();
+
+			var transform = camera.transform;
+	      	var halfFOV = (camera.fieldOfView / 2) * Mathf.Deg2Rad;
+	      	var aspect = camera.aspect;
+	      	var distance = camera.nearClipPlane;
+	      	// Half-height of the near plane: tan(halfFOV) times the near distance; a 60 degree FOV
+	      	// at near 0.3 gives about 0.173, and a 16:9 aspect makes the half-width about 0.308.
+	      	var height = distance * Mathf.Tan( halfFOV );
+	      	var width = height * aspect;		
+	      	// Each corner is the given position pushed out by half-width, half-height and the near
+	      	// distance along the camera's own axes, so only the camera's orientation is used, not
+	      	// its position.
+	      	clipPlanePoints.LowerRight = pos + transform.right * width;
+	      	clipPlanePoints.LowerRight -= transform.up * height;
+	      	clipPlanePoints.LowerRight += transform.forward * distance;
+						
+	      	clipPlanePoints.LowerLeft = pos - transform.right * width;
+	      	clipPlanePoints.LowerLeft -= transform.up * height;
+	      	clipPlanePoints.LowerLeft += transform.forward * distance;
+						
+	      	clipPlanePoints.UpperRight = pos + transform.right * width;
+	      	clipPlanePoints.UpperRight += transform.up * height;
+	      	clipPlanePoints.UpperRight += transform.forward * distance;
+						
+	      	clipPlanePoints.UpperLeft = pos - transform.right * width;
+	      	clipPlanePoints.UpperLeft += transform.up * height;
+	      	clipPlanePoints.UpperLeft += transform.forward * distance;
+
+	      	return clipPlanePoints;
+		}
+
+		/// <summary>
+		/// Returns the shortest hit distance among five linecasts from the first point to the four
+		/// near-plane corners around the second point and to the second point itself, or -1 if none
+		/// hit. The default mask of -5 clears only bit 2, so layer 2 is skipped.
+		/// </summary>
+		public static float CheckCameraPoints(this Camera camera, Vector3 fromm, Vector3 too, bool debugDraw=false, int layerMask=-5)
+		{
+	      	float actualDist = -1f;
+			RaycastHit hit;
+			// The near-plane corners are built around the destination point, so the rays fan out
+			// to cover the camera's near view rather than a single line.
+			ClipPlanePoints points = ClipPlaneAtNear(camera, too);
+			Vector3 targetPosition = Vector3.zero;
+			// cast three rays from the target to the camera
+			if (Physics.Linecast(fromm, points.UpperLeft, out hit, layerMask))
+			{
+				actualDist = hit.distance;
+				targetPosition = points.UpperLeft;
+			}
+
+			if (Physics.Linecast(fromm, points.LowerLeft, out hit, layerMask))
+			{
+				// -1 marks that nothing has hit yet, so the first hit is always taken and later
+				// ones only when closer.
+				if (hit.distance < actualDist || actualDist == -1f)
+				{
+					actualDist = hit.distance;
+					targetPosition = points.LowerLeft;
+				}
+			}
+
+			if (Physics.Linecast(fromm, points.UpperRight, out hit, layerMask))
+			{
+				if (hit.distance < actualDist || actualDist == -1f)
+				{
+					actualDist = hit.distance;
+					targetPosition = points.UpperRight;
+				}
+			}
+
+			if (Physics.Linecast(fromm, points.LowerRight, out hit, layerMask))
+			{
+				if (hit.distance < actualDist || actualDist == -1f)
+				{
+					actualDist = hit.distance;
+					targetPosition = points.LowerRight;
+				}
+			}
+
+			if (Physics.Linecast(fromm, too, out hit, layerMask))
+			{
+				if (hit.distance < actualDist || actualDist == -1f)
+				{
+					actualDist = hit.distance;
+					targetPosition = too;
+				}
+			}
+			
+			if (debugDraw && Application.isEditor)
+			{
+				UnityEngine.Debug.DrawLine(fromm, points.UpperLeft, (actualDist != -1f && points.UpperLeft == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(fromm, points.LowerLeft, (actualDist != -1f && points.LowerLeft == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(fromm, points.UpperRight, (actualDist != -1f && points.UpperRight == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(fromm, points.LowerRight, (actualDist != -1f && points.LowerRight == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(points.UpperLeft, points.LowerLeft, Color.cyan);
+				UnityEngine.Debug.DrawLine(points.LowerLeft, points.LowerRight, Color.cyan);
+				UnityEngine.Debug.DrawLine(points.LowerRight, points.UpperRight, Color.cyan);
+				UnityEngine.Debug.DrawLine(points.UpperRight, points.UpperLeft, Color.cyan);
+				var direction = (too - fromm);
+				var color = Color.cyan;
+				if (actualDist != -1f)
+				{
+					if (targetPosition == too)
+						color = Color.red;
+					// Shortens the drawn line to the hit distance so the part beyond the nearest
+					// obstacle is drawn separately in blue.
+					direction = direction.normalized * actualDist;
+					UnityEngine.Debug.DrawLine(fromm + direction, too, Color.blue);
+				}
+				
+				direction = fromm + direction;
+				UnityEngine.Debug.DrawLine(fromm, direction, color);
+			}
+
+
+			return actualDist;
+	    }
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Shared {
+    /// <summary>
+    /// Marker component with no members.
+    /// </summary>
+    public class PrefabSelectOption : MonoBehaviour {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Shared {
+    [AddComponentMenu("Shared/Prefab/Set")]
+    public class PrefabSet : MonoBehaviour {
+    }
+}
