@@ -33,7 +33,7 @@ namespace CreditsScreen
             {
                 FlurryAnalytics.LogTimedEvent(AppText.Analytics_CreditsScreen_View);
                 
-                AudioData music = SingletonBehavior<SoundManager>.Instance.playSound(SoundType.Music, AppText.Music_Credits);
+                Sound music = SingletonBehavior<SoundManager>.Instance.playSound(SoundType.Music, AppText.Music_Credits);
                 // Credits music plays once instead of looping; leaving the screen switches back to
                 // another track.
                 music.MaxLoopCount = 1;

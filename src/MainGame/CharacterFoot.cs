@@ -25,7 +25,7 @@ public class CharacterFoot : SceneObject
 
 		if (physicMaterial != null)
 		{
-			if (_player != null && _player.getState() != Player.State.Standing)
+			if (_player != null && _player.getState() != PlayerState.Idle)
 			{
 				_stepCount++;
 				

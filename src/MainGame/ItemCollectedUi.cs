@@ -35,7 +35,7 @@ public class ItemCollectedUi : UiObject
 	private string _itemKey;
 	private bool _changeCollectableCount;
 
-	public static void SetCollectedItemName(string collectedItemName, bool changeCollectableCount)
+	public static void SetCollectedItemName(string collectedItemName, bool changeCollectableCount = true)
 	{
 		_collectedItemName = collectedItemName;
 		ChangeCollectableCount = changeCollectableCount;

@@ -1,4 +1,5 @@
 using Shared;
+using Shared.GameObjectExtensions;
 using UnityEngine;
 using TMPro;
 

@@ -3,6 +3,7 @@ using Shared;
 using Shared.GameObjectExtensions;
 using Shared.TransformExtensions;
 using System.Reflection;
+using Action = Shared.Action;
 
 namespace Monitor
 {

@@ -189,7 +189,7 @@ namespace Shared
             }
         }
 
-        public void endAction(bool didSucceed)
+        public void endAction(bool didSucceed = true)
         {
             // "this != null" uses Unity's overloaded null check, which skips objects that were
             // already destroyed.

@@ -33,7 +33,7 @@ namespace Shared {
 
         private IntPtr _nativeHandle;
         private List<string> _recipients = new List<string>();
-        private List<Action> _attachments = new List<Action>();
+        private List<System.Action> _attachments = new List<System.Action>();
         private MailViewStatus _status;
 
         public string Subject { get; set; }
@@ -49,7 +49,7 @@ namespace Shared {
             _nativeHandle = Shared_MailView_New(callback.Handle, Subject != null ? Subject : string.Empty, Body != null ? Body : string.Empty, _recipients.ToArray());
             // Attachments are queued as actions because the native handle exists only from this
             // point.
-            foreach (Action attachment in _attachments) {
+            foreach (System.Action attachment in _attachments) {
                 attachment();
             }
 

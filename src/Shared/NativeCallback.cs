@@ -10,7 +10,7 @@ namespace Shared {
 	/// </summary>
 	public class NativeCallback : MonoBehaviour {
 		private GCHandle _gcHandle;
-		private Action _callback;
+		private System.Action _callback;
 		private bool _callInMainThread;
 		private int _mainThreadId;
 		
@@ -18,7 +18,7 @@ namespace Shared {
 			get { return (IntPtr)_gcHandle; }
 		}
 		
-		public static NativeCallback Create(Action callback, bool callInEditor = true) {
+		public static NativeCallback Create(System.Action callback, bool callInEditor = true) {
 			GameObject gameObject = new GameObject("NativeCallback");
 			NativeCallback nativeCallback = gameObject.AddComponent<NativeCallback>();
 			nativeCallback.init(callback, callInEditor);
@@ -26,7 +26,7 @@ namespace Shared {
 			return nativeCallback;
 		}
 		
-		private void init(Action callback, bool callInEditor) {
+		private void init(System.Action callback, bool callInEditor) {
 			// The handle pins this object so native code can hold it; it is freed in OnDestroy.
 			_gcHandle = GCHandle.Alloc(this);
 			

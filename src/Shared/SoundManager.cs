@@ -152,7 +152,7 @@ namespace Shared
 			return (getAudioClip(soundType, soundName.ToString(), shouldUnload));
 		}
 
-		public AudioClip getAudioClip(SoundType soundType, string soundName, bool shouldUnload)
+		public AudioClip getAudioClip(SoundType soundType, string soundName, bool shouldUnload = false)
 		{
 			string resourcePath = "Sounds/" + soundType.Directory + "/" + soundName;
 			AudioClip audioClip = Resources.Load<AudioClip>(resourcePath);

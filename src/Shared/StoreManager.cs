@@ -50,7 +50,7 @@ namespace Shared {
 		/// The array length is passed separately because native code cannot read a managed array's
 		/// size.
 		/// </summary>
-		public void requestProducts(Action onDone, params string[] productIds) {
+		public void requestProducts(System.Action onDone, params string[] productIds) {
 			NativeCallback callback = NativeCallback.Create(onDone);
 			Shared_StoreManager_RequestProducts(callback.Handle, productIds, productIds.Length);
 		}
@@ -85,7 +85,7 @@ namespace Shared {
 			return (StoreManagerState)nativeState;
 		}
 
-		public void restoreTransactions(Action onDone) {
+		public void restoreTransactions(System.Action onDone) {
 			NativeCallback callback = NativeCallback.Create(onDone);
 			Shared_StoreManager_RestoreTransactions(callback.Handle);
 		}

@@ -3,17 +3,13 @@ using UnityEngine;
 
 namespace Shared
 {
-	public class TextTool
+	public static class TextTool
 	{
-		public TextTool()
-		{
-		}
-
 		/// <summary>
 		/// Maps source-string indices to characterInfo slots; -1 means not found. The end index is
 		/// only matched after a slot that is not the start, and the search stops at the end match.
 		/// </summary>
-		public static int[] FindCharacterInfoIndices(TextMeshPro textMesh, int startCharacterIndex, int endCharacterIndex)
+		public static int[] FindCharacterInfoIndices(this TextMeshPro textMesh, int startCharacterIndex, int endCharacterIndex)
 		{
 			int[] indices = new[] {-1, -1};
 
@@ -40,7 +36,7 @@ namespace Shared
 			return indices;
 		}
 
-		public static float GetLineSpacing(TextMeshPro textMesh)
+		public static float GetLineSpacing(this TextMeshPro textMesh)
 		{
 			float lineSpacing = 0;
 

@@ -3,6 +3,7 @@ using Shared.GameObjectExtensions;
 using Shared.TransformExtensions;
 using System.Collections;
 using UnityEngine;
+using Monitor;
 
 namespace MainGame.Action
 {

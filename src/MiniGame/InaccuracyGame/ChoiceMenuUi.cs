@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Shared;
+using Shared.GameObjectExtensions;
 using UnityEngine;
 
 namespace MiniGame.InaccuracyGame

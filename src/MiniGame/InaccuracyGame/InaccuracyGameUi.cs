@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Shared;
+using Shared.ListExtensions;
+using Shared.GameObjectExtensions;
+using Shared.TransformExtensions;
 using TMPro;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using Shared;
 using Shared.GameObjectExtensions;
 using UnityEngine;
 using Debug = Shared.Debug;
+using Action = Shared.Action;
 
 namespace MiniGame.UnscrambleGame
 {

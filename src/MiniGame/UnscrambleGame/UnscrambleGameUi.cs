@@ -4,6 +4,7 @@ using Shared;
 using Shared.ListExtensions;
 using Shared.TransformExtensions;
 using Debug = Shared.Debug;
+using Action = Shared.Action;
 
 namespace MiniGame.UnscrambleGame
 {

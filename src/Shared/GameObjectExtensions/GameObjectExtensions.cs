@@ -284,7 +284,7 @@ namespace Shared.GameObjectExtensions
 			return LayerMask.LayerToName(gameObject.layer);
 		}
 		
-		public static void SetLayer(this GameObject gameObject, string layerName, bool isRecursive)
+		public static void SetLayer(this GameObject gameObject, string layerName, bool isRecursive = false)
 		{
 			// NameToLayer returns -1 for an unknown name.
 			var layer = LayerMask.NameToLayer(layerName);

@@ -1,0 +1,61 @@
+// Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite, tk2dTiledSprite)
+// and sprite collections: no drawing, they keep colour, sprite name and dimensions.
+using UnityEngine;
+
+public class tk2dSpriteCollectionData : MonoBehaviour { }
+
+public class tk2dSpriteDefinition
+{
+	public string name;
+}
+
+public class tk2dBaseSprite : MonoBehaviour
+{
+	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+
+	[SerializeField] Color _color = Color.white;
+	[SerializeField] string _spriteName = string.Empty;
+
+	public Color color
+	{
+		get { return _color; }
+		set { _color = value; }
+	}
+
+	/// <summary>The sprite shown, by name.</summary>
+	public tk2dSpriteDefinition CurrentSprite
+	{
+		get { tk2dSpriteDefinition definition = new tk2dSpriteDefinition(); definition.name = _spriteName; return definition; }
+	}
+
+	public void SetSprite(string spriteName)
+	{
+		_spriteName = spriteName;
+	}
+}
+
+public class tk2dSprite : tk2dBaseSprite { }
+
+/// <summary>Sliced sprite; dimensions are in pixels.</summary>
+public class tk2dSlicedSprite : tk2dBaseSprite
+{
+	[SerializeField] Vector2 _dimensions = new Vector2(50f, 50f);
+
+	public Vector2 dimensions
+	{
+		get { return _dimensions; }
+		set { _dimensions = value; }
+	}
+}
+
+/// <summary>Tiled sprite; dimensions are in pixels.</summary>
+public class tk2dTiledSprite : tk2dBaseSprite
+{
+	[SerializeField] Vector2 _dimensions = new Vector2(50f, 50f);
+
+	public Vector2 dimensions
+	{
+		get { return _dimensions; }
+		set { _dimensions = value; }
+	}
+}
