@@ -139,7 +139,7 @@ namespace CreditsScreen
             
             // The template is removed so that only the cloned slides remain as children to be
             // animated.
-            Destroy(_creditsObject);
+            DestroyImmediate(_creditsObject);
         }
     }
 }

@@ -32,6 +32,7 @@ namespace EpisodeSelectMenu
 		public override void Start()
 		{
 			base.Start();
+			SingletonBehavior<TouchManager>.Instance.addTouchHandler(this);
 			
 			// Swipe speed is averaged over the last five move deltas.
 			_deltaContainer = new DeltaTouchContainer(5);

@@ -227,7 +227,7 @@ namespace InventoryMenu
 
 			// Old slots are destroyed and the container position is reset, so offsets never build
 			// up over repeated switches.
-			_itemContainer.DestroyChildren();
+			_itemContainer.DestroyChildren(true);
 			_itemContainer.transform.localPosition = _itemContainerPosition;
 			_items = new List<Item>();
 
@@ -249,7 +249,7 @@ namespace InventoryMenu
 				}
 			}
 
-			Bounds totalBounds = _itemContainer.GetBounds();
+			Bounds totalBounds = _itemContainer.GetBounds(true);
 			// One row's height is the total height minus the row gaps; with 3 rows it is size.y -
 			// 2.6.
 			float rowHeight = totalBounds.size.y - (rows - 1) * yOffset;

@@ -33,7 +33,7 @@ namespace Shared
         /// Roots come from the pool's root factory, other groups from a pooled object with the
         /// component added.
         /// </summary>
-        public static T Create<T>(GameObject parent, bool isRoot = false, int loopCount = 1) where T : ActionGroup
+        public static T Create<T>(GameObject parent, bool isRoot = true, int loopCount = 1) where T : ActionGroup
         {
             T result = null;
             if (isRoot)

@@ -17,6 +17,7 @@ namespace Shared
 		[SerializeField] private string _textKey;
 
 		private Sound _sound;
+		private bool _didStartDialogue;
 
 
 		public void OnDestroy()
@@ -28,8 +29,9 @@ namespace Shared
 		{
 			// Starts at most once per playback and never while scrubbing, to avoid replaying voice
 			// on every timeline step.
-			if (_sound == null && Cutscene.State != Cutscene.CutsceneState.Scrubbing)
+			if (!_didStartDialogue && Cutscene.State != Cutscene.CutsceneState.Scrubbing)
 			{
+				_didStartDialogue = true;
 				if (string.IsNullOrEmpty(_textKey))
 				{
 					updateTextKey();
@@ -67,6 +69,7 @@ namespace Shared
 				}
 			}
 			
+			_didStartDialogue = false;
 			stopSound();
 		}
 

@@ -135,9 +135,9 @@ namespace Shared {
                 else {
                     _cutsceneQueue.Add(cutscene);
 
-                    // Playback starts only when the queue was empty; otherwise the finish handler
-                    // plays it later.
-                    if (_cutsceneQueue.Count == 1) {
+                    // Playback starts only when no cutscene is playing; otherwise the finish
+                    // handler plays it later.
+                    if (_currentCutscene == null) {
                         playNextCutscene();
                     }
                 }

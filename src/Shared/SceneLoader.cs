@@ -124,10 +124,12 @@ namespace Shared
 		IEnumerator waitForLoadingScene()
 		{
 			Scene currentScene = Scene.Current();
+			_loadingScene = currentScene;
 			while (currentScene == Scene.Current())
 			{
 				yield return null;
 			}
+			_loadingScene = Scene.Current();
 			// One more frame lets the new scene's Awake and Start run before its events are read.
 			yield return null; // wait one more for new scene to initialize
 			

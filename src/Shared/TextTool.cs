@@ -6,8 +6,8 @@ namespace Shared
 	public static class TextTool
 	{
 		/// <summary>
-		/// Maps source-string indices to characterInfo slots; -1 means not found. The end index is
-		/// only matched after a slot that is not the start, and the search stops at the end match.
+		/// Maps source-string indices to characterInfo slots; -1 means not found. The end index may
+		/// be the start slot itself (a one-character range), and the search stops at the end match.
 		/// </summary>
 		public static int[] FindCharacterInfoIndices(this TextMeshPro textMesh, int startCharacterIndex, int endCharacterIndex)
 		{
@@ -25,7 +25,7 @@ namespace Shared
 					{
 						indices[0] = i;
 					}
-					else if (characterInfo.index == endCharacterIndex)
+					if (characterInfo.index == endCharacterIndex)
 					{
 						indices[1] = i;
 						break;

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal static List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         internal static int deferDepth, assetDepth;
 
+        static Engine() { NativePlugin.Init(); }
+
         // ---- messages: any access, inherited, cached per type ----
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
@@ -108,9 +110,17 @@ namespace UnityEngine
             {
                 bool any = false;
                 foreach (var c in components.ToArray())
-                    if (!c.started && c.onEnabled && !c.destroyed) { c.started = true; any = true; Send(c, "Start"); }
+                    if (!c.started && c.onEnabled && !c.destroyed && !DueForDestroy(c)) { c.started = true; any = true; Send(c, "Start"); }
                 if (!any) return;
             }
+        }
+
+        // As in Unity, a component destroyed (Destroy, no delay) before its first frame gets no Start.
+        static bool DueForDestroy(Component c)
+        {
+            foreach (var p in pendingDestroy)
+                if (p.Value <= Time.time && (ReferenceEquals(p.Key, c) || (p.Key is GameObject g && c.go.transform.IsChildOf(g.transform)))) return true;
+            return false;
         }
 
         // ---- one frame ----
@@ -121,6 +131,7 @@ namespace UnityEngine
             Time.time += dt;
             Time.realtimeSinceStartup += dt;
             Input.BeginFrame();
+            NativePlugin.BeginFrame();
             RunStarts();
             Broadcast("FixedUpdate", true);
             Physics.Step();
@@ -197,6 +208,7 @@ namespace UnityEngine
             objects.Clear(); assets.Clear(); components.Clear(); deferredList.Clear(); pendingDestroy.Clear();
             deferDepth = assetDepth = 0;
             Coroutines.Clear();
+            NativePlugin.BeginFrame(true);
         }
     }
 }

@@ -13,7 +13,8 @@
  * Read-backs (each returns a malloc'd copy or NULL: declare them as `string` returns in C#):
  *   Stub_GetLastUrl, Stub_GetLastAppStoreId, Stub_GetAlertTitle, Stub_GetAlertMessage, Stub_GetMailSubject,
  *   Stub_GetMailRecipients (comma separated), Stub_GetWebViewUrl (url or html);
- *   int Stub_GetAlertButtonCount(void), int Stub_GetIsSleepEnabled(void).
+ *   int Stub_GetAlertButtonCount(void), int Stub_GetIsSleepEnabled(void),
+ *   int Stub_GetActivityIndicator(float *x, float *y)  the last indicator made: 1 shown, 0 hidden, -1 none (deleted).
  * Store state is read with Shared_StoreManager_GetState / _GetProductState themselves. */
 #include <stdint.h>
 #include <stdio.h>
@@ -182,13 +183,19 @@ char *Stub_GetWebViewUrl(void) { return dup_(web_url); }
 
 /* ---- ActivityIndicator ---- */
 typedef struct { float x, y, r, g, b; int shown; } Indicator;
+static Indicator *last_indicator;
 
 Indicator *Shared_ActivityIndicator_New(float x, float y) {
     Indicator *i = calloc(1, sizeof *i);
     i->x = x; i->y = y; i->r = i->g = i->b = 1.0f; i->shown = 1;
-    return i;
+    return last_indicator = i;
 }
-void Shared_ActivityIndicator_Delete(Indicator *i) { free(i); }
+void Shared_ActivityIndicator_Delete(Indicator *i) { if (i == last_indicator) last_indicator = NULL; free(i); }
+int Stub_GetActivityIndicator(float *x, float *y) {
+    if (!last_indicator) return -1;
+    *x = last_indicator->x; *y = last_indicator->y;
+    return last_indicator->shown;
+}
 void Shared_ActivityIndicator_Show(Indicator *i) { if (i) i->shown = 1; }
 void Shared_ActivityIndicator_Hide(Indicator *i) { if (i) i->shown = 0; }
 void Shared_ActivityIndicator_SetColor(Indicator *i, float r, float g, float b) { if (i) { i->r = r; i->g = g; i->b = b; } }

@@ -21,6 +21,11 @@ namespace Tests
 		protected GameTest()
 		{
 			Host.Reset();
+			// A new run of the game: flags kept for the whole process start over.
+			Shared.AppTool.IsQuitting = false;
+			foreach (Type type in new[] { typeof(Shared.MainMenuScene), typeof(Shared.SceneLoader) })
+				foreach (string flag in new[] { "_didLoadTitle", "_isLoading" })
+					type.GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.SetValue(null, false);
 			Host.DataPath = StartScenes.FindDataPath();
 			Host.PlayerPrefsPath = PrefsFile;
 			Host.OnLog += Log.Add;

@@ -184,6 +184,8 @@ namespace MiniGame.InaccuracyGame
 
         public void onChoiceMenuExit(UiObject choiceMenu)
         {
+            // The hint needs an open choice, so it goes with the menu however the menu was closed.
+            _hintButton.Tk2dUiItem.gameObject.SetActive(false);
             if (_currentAnswerInfo != null)
             {
                 updateAnswer(_currentAnswerInfo, null);

@@ -205,9 +205,9 @@ namespace MiniGame.RedactionGame
                 {
                     hintInfo.HintCount++;
                     // Passing empty discards the typed text; the revealed hint prefix is drawn
-                    // from HintCount.
+                    // from HintCount. The keyboard is cleared only when it edits this gap.
                     updateAnswerText(hintInfo, string.Empty, true);
-                    clearInputView();
+                    if (hintInfo == _currentAnswerInfo) clearInputView();
                 };
                 animateAnswerInfoIn(hintInfo);
             }
@@ -331,9 +331,10 @@ namespace MiniGame.RedactionGame
         private void handleCorrectAnswer(GameObject answerObject)
         {
             _blankCount--;
-            // Win only counts if this answer was newly recorded, so a reloaded solved gap cannot
-            // trigger the reward again.
-            bool shouldShowWinMenu = addCompletedAnswer(answerObject.name);
+            // Win only counts for a gap played here (one with a black bar), so a reloaded solved
+            // gap cannot trigger the reward again, while two gaps with one answer still can.
+            addCompletedAnswer(answerObject.name);
+            bool shouldShowWinMenu = answerObject.GetComponent<AnswerInfo>().BlackBarObject != null;
             _currentAnswerInfo = null;
 
             // Disabling the collider marks the gap solved for the hint search and stops further
@@ -535,6 +536,8 @@ namespace MiniGame.RedactionGame
 
             keyboard.OnClosed += (ui) =>
             {
+                // A closed keyboard leaves the stack, so the header's back press reaches the header.
+                SingletonBehavior<UiManager>.Instance.popObject<KeyboardUi>();
                 onClickCloseInputButton(null);
             };
             keyboard.openKeyboard();
