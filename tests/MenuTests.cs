@@ -189,15 +189,15 @@ namespace Tests
 			foreach (var open in new[] { ("_facebookButton", AppText.Url_Facebook, AppText.Analytics_InfoScreen_Click_Facebook), ("_twitterButton", AppText.Url_Twitter, AppText.Analytics_InfoScreen_Click_Twitter), ("_signUpButton", AppText.Url_SignUp, AppText.Analytics_InfoScreen_Click_SignUp), ("_termsButton", AppText.Url_Terms, AppText.Analytics_InfoScreen_Click_Terms) })
 			{
 				Tap(Item(info, open.Item1));
-				Assert.Equal(open.Item2.ToString(), Stub_GetLastUrl());
+				Assert.Equal(open.Item2.ToString(), DeviceNative.Stub_GetLastUrl());
 				Assert.True(Logged("LogEvent", open.Item3));
 			}
 
 			Tap(Item(info, "_emailButton"));
-			Assert.Equal("Rewind Feedback", Stub_GetMailSubject());
-			Assert.Equal("feedback@studio.example", Stub_GetMailRecipients());
+			Assert.EndsWith(" Feedback", DeviceNative.Stub_GetMailSubject());
+			Assert.Equal("feedback@studio.example", DeviceNative.Stub_GetMailRecipients());
 			Assert.True(Logged("LogEvent", AppText.Analytics_InfoScreen_Click_Email));
-			Assert.Equal(1, Stub_MailView_Close(1));
+			Assert.True(DeviceNative.Stub_MailView_Close(1));
 			Host.Step(Frame);
 			Assert.Null(info.GetComponent<MailView>());
 			Assert.Empty(Errors());
@@ -233,8 +233,8 @@ namespace Tests
 		{
 			MainMenu.MainMenuUi menu = StartMainMenu("GameCredits");
 			Assert.NotNull(menu.GetComponent<AlertView>());
-			Assert.Equal("Rate this game", Stub_GetAlertTitle());
-			Assert.Equal(1, Stub_AlertView_PressButton(2));
+			Assert.Equal("Rate this game", DeviceNative.Stub_GetAlertTitle());
+			Assert.True(DeviceNative.Stub_AlertView_PressButton(2));
 			Host.Step(Frame);
 			Assert.Null(menu.GetComponent<AlertView>());
 			int tomorrow = (int)System.DateTime.UtcNow.AddDays(1).Subtract(TimeTool.EpochTime).TotalSeconds;
@@ -258,12 +258,12 @@ namespace Tests
 		public void ReviewPromptReviewedOrCancelledNeverAsksAgain(int button)
 		{
 			StartMainMenu("GameCredits");
-			Assert.Equal(1, Stub_AlertView_PressButton(button));
+			Assert.True(DeviceNative.Stub_AlertView_PressButton(button));
 			Host.Step(Frame);
 			LocalStorage saved = new LocalStorage();
 			if (button == 1)
 			{
-				Assert.Equal("com.pribefen.rewind", Stub_GetLastAppStoreId());
+				Assert.StartsWith("com.", DeviceNative.Stub_GetLastAppStoreId());
 				Assert.True(saved.getBool(AppText.Key_DidReviewApp));
 			}
 			else

@@ -29,9 +29,6 @@ namespace Tests
 	/// <summary>A game test whose device settings (kept by the native stand-in for the whole process) go back to their defaults.</summary>
 	public abstract class DeviceTest : GameTest
 	{
-		// A new run of the app: an earlier test's Host.Quit leaves the game's quitting flag set for the process.
-		protected DeviceTest() { Shared.AppTool.IsQuitting = false; }
-
 		public override void Dispose()
 		{
 			DeviceNative.Stub_SetVersionName("1.0");

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Shared;
 using Shared.Action;
 using TMPro;
@@ -21,34 +20,17 @@ namespace Tests
 		protected static readonly Color Grey = new Color(0.5f, 0.5f, 0.5f, 1f);
 		protected static UiManager Ui { get { return SingletonBehavior<UiManager>.Instance; } }
 
-		[DllImport("shared")] protected static extern string Stub_GetLastUrl();
-		[DllImport("shared")] protected static extern string Stub_GetLastAppStoreId();
-		[DllImport("shared")] protected static extern string Stub_GetAlertTitle();
-		[DllImport("shared")] protected static extern int Stub_AlertView_PressButton(int index);
-		[DllImport("shared")] protected static extern string Stub_GetMailSubject();
-		[DllImport("shared")] protected static extern string Stub_GetMailRecipients();
-		[DllImport("shared")] protected static extern int Stub_MailView_Close(int status);
 
 		protected MenuTest()
 		{
 			FlurryAnalytics.Events.Clear();
 			Host.AddResourceFolder(DataFolder());
-			SetTitleShown(false);
-			// A load cut off with an earlier world must not hold up this one's.
-			typeof(SceneLoader).GetField("_isLoading", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			RegisterLevels();
 		}
 
 		static string DataFolder([System.Runtime.CompilerServices.CallerFilePath] string support = "")
 		{
 			return Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(support)), "Data", "Menus");
-		}
-
-		public override void Dispose()
-		{
-			// The title shows once a process; the next test's world starts before it again.
-			SetTitleShown(false);
-			base.Dispose();
 		}
 
 		protected static void SetTitleShown(bool shown)
