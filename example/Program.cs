@@ -22,8 +22,9 @@ public static class Program
 		StartScenes.RegisterLevels();
 
 		Application.LoadLevel(0);
-		run(1f);
+		run(FrameTime);
 		Console.WriteLine("[host] locale: " + Singleton<TextManager>.Instance.getSupportedLocale() + ", expansion downloading: " + NativeTool.GetIsDownloadingExpansion());
+		run(1f);
 		if (tap)
 		{
 			Camera uiCamera = GameObject.Find("UiCamera").GetComponent<Camera>();

@@ -26,7 +26,7 @@ namespace Tests
 			Assert.Equal("It is locked.", info.text);
 			Assert.InRange(info.maxVisibleCharacters, 1, 12);
 			Assert.True(backdrop.activeSelf);
-			Assert.Contains("InfoText", Heard);
+			Assert.Contains("InfoText", Played);
 			Host.Run(0.7f, Frame);
 			Assert.Equal(13, info.maxVisibleCharacters);
 			Host.Run(0.5f, Frame);
@@ -50,7 +50,7 @@ namespace Tests
 			PauseMenuUi pause = Top<PauseMenuUi>();
 			Assert.NotNull(pause);
 			Assert.True(episode.Scene.getIsPaused());
-			Assert.Contains("TwoSidesToEveryWall", Heard);
+			Assert.Contains("TwoSidesToEveryWall", Played);
 			float z = episode.Player.transform.position.z;
 			Host.Run(0.5f, Frame);
 			Assert.Equal(z, episode.Player.transform.position.z, 3);
@@ -222,9 +222,9 @@ namespace Tests
 			Assert.False(instruction.gameObject.activeSelf);
 			Assert.Null(InventoryInstruction.ItemKey);
 
-			Heard.Clear();
+			Played.Clear();
 			Press(Item(slots[1], "_button"));
-			Assert.Contains("LockedItem", Heard);
+			Assert.Contains("LockedItem", Played);
 			Assert.Same(inventory, Ui.getTopObject());
 
 			Press(Item(inventory, "_chroniclesButton"));
@@ -359,13 +359,13 @@ namespace Tests
 		public void CreditsGiveTheLastChronicleThenRollWithoutTheirHeaderThenShowTheChronicleAndLeaveForTheMainMenu()
 		{
 			Application.LoadLevel("GameCredits");
-			Listen();
+			LogSounds();
 			Host.Run(1.5f, Frame);
 			Assert.True(SingletonBehavior<CutsceneManager>.Instance.getIsCutsceneSequenceEnabled());
 			ItemCollectedUi popup = Top<ItemCollectedUi>();
 			Assert.Equal("Kole chronicle", Field<TextMeshPro>(popup, "_messageTextMesh").text);
 			Assert.Equal("Chronicle collected", Field<TextMeshPro>(popup, "_titleTextMesh").text);
-			Assert.Contains("GainChronicle", Heard);
+			Assert.Contains("GainChronicle", Played);
 
 			Host.Run(7f, Frame);
 			var credits = Top<CreditsScreen.CreditsScreenUi>();
@@ -375,7 +375,7 @@ namespace Tests
 			PlayerItem kole = PlayerStatus.GetGlobalChronicles().Find(i => i.Key == "KoleChronicle");
 			Assert.True(kole.DidComplete);
 			Assert.False(kole.IsNew);
-			Assert.Contains("InnocencesEnd", Heard);
+			Assert.Contains("InnocencesEnd", Played);
 
 			Host.Run(21f, Frame);
 			var chronicle = Ui.getObject<MiniGame.DocumentGame.DocumentGameUi>();
@@ -417,13 +417,13 @@ namespace Tests
 			Host.Step(Frame);
 			AssertColor(dimmed, SpriteColor(settings));
 			AssertColor(new Color(0.5f, 0.5f, 0.5f, 1f), label.color);
-			Heard.Clear();
+			Played.Clear();
 			Host.Touch(At(settings), TouchPhase.Ended);
 			Host.Step(Frame);
 			Host.Run(0.2f, Frame);
 			AssertColor(normal, SpriteColor(settings));
 			AssertColor(Color.white, label.color);
-			Assert.Contains("ButtonClick", Heard);
+			Assert.Contains("ButtonClick", Played);
 			Press(Item(Top<SettingsMenu.SettingsMenuUi>().GetComponentInChildren<MainMenu.HeaderUi>(), "_backButton"));
 
 			Host.Touch(At(resume), TouchPhase.Began);
@@ -432,12 +432,12 @@ namespace Tests
 			Assert.InRange(SpriteColor(resume).r, 0.41f, 0.79f);
 			Host.Run(0.2f, Frame);
 			AssertColor(dimmed, SpriteColor(resume));
-			Heard.Clear();
+			Played.Clear();
 			Host.Touch(new Vector2(10f, 10f), TouchPhase.Ended);
 			Host.Step(Frame);
 			Host.Run(0.3f, Frame);
 			AssertColor(normal, SpriteColor(resume));
-			Assert.DoesNotContain("ButtonClick", Heard);
+			Assert.DoesNotContain("ButtonClick", Played);
 			Assert.Same(pause, Ui.getTopObject());
 			Assert.Empty(Errors());
 		}

@@ -38,6 +38,29 @@ namespace Tests
 			File.Delete(PrefsFile);
 		}
 
+		/// <summary>The clips the game has played since the sound log began (their objects last a few frames).</summary>
+		protected static readonly System.Collections.Generic.List<string> Played = new System.Collections.Generic.List<string>();
+
+		/// <summary>Begins the sound log, once a world: every clip the game plays from then on, across level loads.</summary>
+		protected static void LogSounds()
+		{
+			if (UnityEngine.Object.FindObjectOfType<SoundLog>() == null)
+			{
+				Played.Clear();
+				UnityEngine.Object.DontDestroyOnLoad(new GameObject("SoundLog").AddComponent<SoundLog>().gameObject);
+			}
+		}
+
+		class SoundLog : MonoBehaviour
+		{
+			readonly System.Collections.Generic.HashSet<AudioSource> seen = new System.Collections.Generic.HashSet<AudioSource>();
+			void LateUpdate()
+			{
+				foreach (AudioSource source in FindObjectsOfType<AudioSource>())
+					if (seen.Add(source) && source.clip != null) Played.Add(source.clip.name);
+			}
+		}
+
 		/// <summary>Errors and exceptions the game logged.</summary>
 		protected string[] Errors()
 		{

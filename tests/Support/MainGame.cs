@@ -15,12 +15,9 @@ namespace Tests
 	/// <summary>An episode world: the main game's rooms registered, item content from tests/Data/MainGame, the sounds played logged.</summary>
 	public abstract class MainGameTest : GameTest
 	{
-		protected static readonly List<string> Played = new List<string>();
-
 		protected MainGameTest()
 		{
 			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "MainGame"));
-			Played.Clear();
 			// Statics of the game start as a new process has them.
 			MainGame.Action.WaitForCollection.CollectableCount = 0;
 			ItemCollectedUi.SetCollectedItemName(null);
@@ -28,23 +25,12 @@ namespace Tests
 			MainGameRooms.Register();
 		}
 
-		class SoundLog : MonoBehaviour
-		{
-			readonly HashSet<AudioSource> seen = new HashSet<AudioSource>();
-			void LateUpdate()
-			{
-				foreach (AudioSource source in FindObjectsOfType<AudioSource>())
-					if (seen.Add(source) && source.clip != null) Played.Add(source.clip.name);
-			}
-		}
-
 		/// <summary>Loads the episode's level and runs (the HUD comes up and the scene events start).</summary>
 		protected static void Start(Episode episode, float seconds = 0.5f)
 		{
 			Application.LoadLevel(episode.Level);
 			Host.Step(Frame);
-			if (UnityEngine.Object.FindObjectOfType<SoundLog>() == null)
-				UnityEngine.Object.DontDestroyOnLoad(new GameObject("SoundLog").AddComponent<SoundLog>().gameObject);
+			LogSounds();
 			Host.Run(seconds, Frame);
 		}
 

@@ -28,31 +28,6 @@ namespace Tests
 			Register();
 		}
 
-		/// <summary>The clips the game has played since the test began (their objects last a few frames).</summary>
-		protected static readonly List<string> Heard = new List<string>();
-
-		public class Listener : MonoBehaviour
-		{
-			readonly HashSet<AudioSource> seen = new HashSet<AudioSource>();
-			void LateUpdate()
-			{
-				foreach (AudioSource source in FindObjectsOfType<AudioSource>())
-					if (seen.Add(source) && source.clip != null) Heard.Add(source.clip.name);
-			}
-		}
-
-		protected static void Listen()
-		{
-			Heard.Clear();
-			Object.DontDestroyOnLoad(new GameObject("Listener").AddComponent<Listener>().gameObject);
-		}
-
-		protected static new void Start(Episode episode, float seconds = 0.5f)
-		{
-			Listen();
-			MainGameTest.Start(episode, seconds);
-		}
-
 		protected static T Top<T>() where T : UiObject { return Ui.getTopObject() as T; }
 		protected static UiItem Item(object screen, string field) { return Field<UiItem>(screen, field); }
 		protected static PlayerStatus Status { get { return SingletonBehavior<PlayerStatus>.Instance; } }

@@ -21,16 +21,13 @@ namespace Tests
 	/// </summary>
 	public abstract class MiniGameTest : GameTest
 	{
-		protected static readonly List<string> Played = new List<string>();
-
 		protected MiniGameTest()
 		{
 			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "MiniGames"));
-			Played.Clear();
 			FlurryAnalytics.Events.Clear();
 			Host.RegisterLevel("MiniGameScene", () => {
 				new GameObject("Scene").AddComponent<DefaultScene>();
-				Object.DontDestroyOnLoad(new GameObject("SoundLog").AddComponent<SoundLog>().gameObject);
+				LogSounds();
 			});
 			Host.RegisterPrefab("Rooms/MiniGame/MiniGame_Header", BuildHeader);
 			Host.RegisterLevel("MiniGame_Keyboard", BuildKeyboard);
@@ -44,17 +41,6 @@ namespace Tests
 			});
 			Application.LoadLevel("MiniGameScene");
 			Host.Step(Frame);
-		}
-
-		/// <summary>Records the clips the game plays (their objects last a few frames).</summary>
-		class SoundLog : MonoBehaviour
-		{
-			readonly HashSet<AudioSource> seen = new HashSet<AudioSource>();
-			void LateUpdate()
-			{
-				foreach (AudioSource source in FindObjectsOfType<AudioSource>())
-					if (seen.Add(source) && source.clip != null) Played.Add(source.clip.name);
-			}
 		}
 
 		protected static UiManager Ui { get { return SingletonBehavior<UiManager>.Instance; } }
