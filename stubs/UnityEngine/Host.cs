@@ -53,6 +53,5 @@ namespace UnityEngine
 
         public static void Quit() { Engine.Broadcast("OnApplicationQuit", false); PlayerPrefs.Save(); }
         public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", false, paused); }
-        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
     }
 }

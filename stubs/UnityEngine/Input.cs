@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -28,15 +28,12 @@ namespace UnityEngine
 
         public static int touchCount { get { return frameTouches.Length; } }
         public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
-        public static Touch GetTouch(int index) { return frameTouches[index]; }
 
         public static Vector3 mousePosition { get { return mouse; } }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
 
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !previousKeys.Contains(key); }
         public static string inputString { get { return frameString; } }
 
         internal static void BeginFrame()

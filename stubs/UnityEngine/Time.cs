@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class SleepTimeout
@@ -30,7 +29,7 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1136;
         public static int height { get; internal set; } = 640;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 }

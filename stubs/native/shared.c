@@ -100,7 +100,7 @@ char *Stub_GetAlertMessage(void) { return dup_(alert_message); }
 int Stub_GetAlertButtonCount(void) { return alert_buttons; }
 
 /* ---- MailView ---- */
-typedef struct { intptr_t cb; int status, attachments; } Mail;
+typedef struct { intptr_t cb; int status; } Mail;
 static Mail *shown_mail;
 static char *mail_subject, *mail_recipients;
 
@@ -123,7 +123,7 @@ void Shared_MailView_Delete(Mail *m) { if (m == shown_mail) shown_mail = NULL; f
 void Shared_MailView_Show(Mail *m) { if (m) shown_mail = m; }
 void Shared_MailView_AddAttachment(Mail *m, const char *name, const char *mime, const unsigned char *data, int len) {
     (void)data;
-    if (m) m->attachments++;
+    (void)m;
     logf_("native: MailView attachment %s (%s, %d bytes)", or_empty(name), or_empty(mime), len);
 }
 int Shared_MailView_GetStatus(Mail *m) { return m ? m->status : 0; }
@@ -142,14 +142,14 @@ char *Stub_GetMailRecipients(void) { return dup_(mail_recipients); }
 /* ---- WebView: Initial, Loading once a url/html is set, Loaded after it has been seen loading on screen;
  * an empty url is an Error. It has a parent while on screen. ---- */
 enum { WV_INITIAL, WV_LOADING, WV_LOADED, WV_ERROR };
-typedef struct { int state, on_screen, seen_loading, nav_bar; } Web;
+typedef struct { int state, on_screen, seen_loading; } Web;
 static Web *shown_web;
 static char *web_url;
 
 Web *Shared_WebView_New(void) { return calloc(1, sizeof(Web)); }
 void Shared_WebView_Delete(Web *w) { if (w == shown_web) shown_web = NULL; free(w); }
 void Shared_WebView_AddNavigationBar(Web *w, const char *back, const char *close) {
-    if (w) w->nav_bar = 1;
+    (void)w;
     logf_("native: WebView navigation bar \"%s\" \"%s\"", or_empty(back), or_empty(close));
 }
 static void web_load(Web *w, const char *what, const char *s) {
@@ -182,12 +182,12 @@ int Stub_WebView_Close(void) {
 char *Stub_GetWebViewUrl(void) { return dup_(web_url); }
 
 /* ---- ActivityIndicator ---- */
-typedef struct { float x, y, r, g, b; int shown; } Indicator;
+typedef struct { float x, y; int shown; } Indicator;
 static Indicator *last_indicator;
 
 Indicator *Shared_ActivityIndicator_New(float x, float y) {
     Indicator *i = calloc(1, sizeof *i);
-    i->x = x; i->y = y; i->r = i->g = i->b = 1.0f; i->shown = 1;
+    i->x = x; i->y = y; i->shown = 1;
     return last_indicator = i;
 }
 void Shared_ActivityIndicator_Delete(Indicator *i) { if (i == last_indicator) last_indicator = NULL; free(i); }
@@ -198,7 +198,7 @@ int Stub_GetActivityIndicator(float *x, float *y) {
 }
 void Shared_ActivityIndicator_Show(Indicator *i) { if (i) i->shown = 1; }
 void Shared_ActivityIndicator_Hide(Indicator *i) { if (i) i->shown = 0; }
-void Shared_ActivityIndicator_SetColor(Indicator *i, float r, float g, float b) { if (i) { i->r = r; i->g = g; i->b = b; } }
+void Shared_ActivityIndicator_SetColor(Indicator *i, float r, float g, float b) { (void)i; (void)r; (void)g; (void)b; }
 
 /* ---- StoreManager: answers unpaid. Layout of Shared.StoreProduct (strings marshalled as char*, freed by
  * the .NET marshaller with free(), so they are malloc'd here). ---- */
@@ -236,7 +236,6 @@ void Stub_Store_SetProductPurchased(const char *id) {
 
 int Shared_StoreManager_GetDidRequestProducts(void) { return did_request; }
 void Shared_StoreManager_RequestProducts(intptr_t cb, const char **ids, int count) {
-    store_state = SM_REQUESTING;
     for (int i = 0; i < count; i++) {
         Product *p = find_product(ids[i], 1);
         if (p) p->listed = 1;
@@ -247,7 +246,6 @@ void Shared_StoreManager_RequestProducts(intptr_t cb, const char **ids, int coun
     fire(cb);
 }
 void Shared_StoreManager_RestoreTransactions(intptr_t cb) {
-    store_state = SM_RESTORING;
     logf_("native: Store restored no transactions");
     store_state = SM_READY;
     fire(cb);
@@ -261,8 +259,7 @@ void Shared_StoreManager_BuyProduct(intptr_t cb, const char *id) {
 int Shared_StoreManager_GetProductState(const char *id) { Product *p = find_product(id, 0); return p ? p->state : SP_INITIAL; }
 int Shared_StoreManager_GetState(void) { return store_state; }
 void Shared_StoreManager_ProvideProduct(const char *id) {
-    Product *p = find_product(id, 0);
-    if (p && p->state == SP_PROVIDABLE) p->state = SP_PURCHASED;
+    (void)id;
 }
 int Shared_StoreManager_GetProductCount(void) {
     int n = 0;
@@ -281,19 +278,19 @@ void Shared_StoreManager_GetProduct(StoreProduct *out, const char *id) {
 /* ---- VideoTexture: plays in game time; Update returns VideoTextureState (Paused, Playing, Done).
  * loopMax is how many times the video plays through (default 1; 0 or less plays on endlessly). ---- */
 enum { VT_PAUSED, VT_PLAYING, VT_DONE };
-typedef struct { float duration, time, volume; int state, loop_max, loops, texture_set, texture_id, muted, frame[4]; } Video;
+typedef struct { float duration, time; int state, loop_max, loops, texture_set; } Video;
 static float video_duration = 2.0f;
 
 void Stub_SetVideoDuration(float seconds) { video_duration = seconds; }
 
 Video *Shared_VideoTexture_New(const char *video, const char *audio, int stream) {
     Video *v = calloc(1, sizeof *v);
-    v->duration = video_duration; v->volume = 1.0f; v->loop_max = 1;
+    v->duration = video_duration; v->loop_max = 1;
     logf_("native: VideoTexture %s (audio %s%s)", or_empty(video), or_empty(audio), stream ? ", streamed" : "");
     return v;
 }
 void Shared_VideoTexture_Delete(Video *v) { free(v); }
-void Shared_VideoTexture_SetTexture(Video *v, int id) { if (v) { v->texture_id = id; v->texture_set = 1; } }
+void Shared_VideoTexture_SetTexture(Video *v, int id) { (void)id; if (v) v->texture_set = 1; }
 void Shared_VideoTexture_Play(Video *v) { if (v && v->state != VT_DONE) v->state = VT_PLAYING; }
 void Shared_VideoTexture_Pause(Video *v) { if (v && v->state == VT_PLAYING) v->state = VT_PAUSED; }
 void Shared_VideoTexture_SetLoopMax(Video *v, int n) { if (v) v->loop_max = n; }
@@ -310,10 +307,10 @@ int Shared_VideoTexture_Update(Video *v, float elapsed) {
     return v->state;
 }
 void Shared_VideoTexture_GetSize(Video *v, int *w, int *h) { if (v) { *w = 640; *h = 360; } }
-void Shared_VideoTexture_SetVolume(Video *v, float volume) { if (v) v->volume = volume; }
-void Shared_VideoTexture_SetIsMuted(Video *v, int muted) { if (v) v->muted = muted != 0; }
-/* The first frame is written as soon as the player has a texture to write into. */
+void Shared_VideoTexture_SetVolume(Video *v, float volume) { (void)v; (void)volume; }
+void Shared_VideoTexture_SetIsMuted(Video *v, int muted) { (void)v; (void)muted; }
+/* Ready as soon as the player has a texture to write into. */
 int Shared_VideoTexture_GetDidInitTexture(Video *v) { return v ? v->texture_set : 0; }
 void Shared_VideoTexture_SetFrame(Video *v, int x, int y, int w, int h) {
-    if (v) { v->frame[0] = x; v->frame[1] = y; v->frame[2] = w; v->frame[3] = h; }
+    (void)v; (void)x; (void)y; (void)w; (void)h;
 }

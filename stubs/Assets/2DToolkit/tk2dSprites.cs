@@ -11,7 +11,7 @@ public class tk2dSpriteDefinition
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+	public enum Anchor { LowerLeft = 0, UpperLeft = 6 }
 
 	[SerializeField] Color _color = Color.white;
 	[SerializeField] string _spriteName = string.Empty;

@@ -11,17 +11,16 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnRelease;
 
 	bool isPressed;
-	bool isChildOfAnotherUIItem;
 
+	// An item makes sure a manager exists to press it.
 	void OnEnable()
 	{
 		tk2dUIManager manager = tk2dUIManager.Instance;
 	}
 
-	/// <summary>Marks the item as sitting inside another item.</summary>
+	/// <summary>Nothing here depends on items nested in items.</summary>
 	public void InternalSetIsChildOfAnotherUIItem(bool state)
 	{
-		isChildOfAnotherUIItem = state;
 	}
 
 	/// <summary>Ends a press in progress without a click: only OnRelease is raised.</summary>

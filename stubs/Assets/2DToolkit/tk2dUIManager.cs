@@ -1,5 +1,5 @@
-// Stand-in for 2D Toolkit's tk2dUIManager: each frame while InputEnabled it takes the touches (or
-// mouse button 0) and hit-tests them against the active tk2dUIItems' colliders through the UI
+// Stand-in for 2D Toolkit's tk2dUIManager: each frame while InputEnabled it takes the touches and
+// hit-tests them against the active tk2dUIItems' colliders through the UI
 // camera (the nearest one under the point gets the press).
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,14 +67,6 @@ public class tk2dUIManager : MonoBehaviour
 		if (Input.touchCount > 0)
 		{
 			foreach (UnityEngine.Touch touch in Input.touches) handle(touch.fingerId, touch.phase, touch.position);
-		}
-		else if (Input.GetMouseButtonDown(0))
-		{
-			handle(-1, TouchPhase.Began, Input.mousePosition);
-		}
-		else if (Input.GetMouseButtonUp(0))
-		{
-			handle(-1, TouchPhase.Ended, Input.mousePosition);
 		}
 	}
 

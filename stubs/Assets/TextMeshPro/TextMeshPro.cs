@@ -10,8 +10,6 @@ namespace TMPro
 
 	public struct Extents
 	{
-		public Vector2 min;
-		public Vector2 max;
 	}
 
 	public class TMPro_TextInfo

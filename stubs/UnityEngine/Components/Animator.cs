@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: parameters, speed and layer weights kept plainly; with no state machine it is never in a transition.
+// Stand-in for Unity's Animator: parameters and speed kept plainly; with no state machine it is never in a transition.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,12 +15,11 @@ namespace UnityEngine
         // The controller's layer names, set as the scene file would.
         [SerializeField] string[] m_Layers = { "Base Layer" };
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-        readonly Dictionary<int, float> m_Weights = new Dictionary<int, float>();
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public int layerCount { get { return m_Layers.Length; } }
         public string GetLayerName(int layerIndex) { return m_Layers[layerIndex]; }
-        public void SetLayerWeight(int layerIndex, float weight) { m_Weights[layerIndex] = weight; }
+        public void SetLayerWeight(int layerIndex, float weight) { }
 
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
         public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool && (bool)v; }

@@ -61,7 +61,6 @@ namespace UnityEngine
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool isPlaying { get { return m_Playing; } }
         public float time { get { return m_Time; } set { m_Time = Math.Max(0f, value); } }

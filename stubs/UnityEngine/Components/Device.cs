@@ -46,7 +46,6 @@ namespace UnityEngine
             else error = "Couldn't open file " + path;
         }
 
-        public bool isDone { get { return true; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes != null ? Encoding.UTF8.GetString(bytes) : string.Empty; } }

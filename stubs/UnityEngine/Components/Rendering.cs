@@ -95,7 +95,7 @@ namespace UnityEngine
         [SerializeField] protected int m_Width, m_Height;
         public virtual int width { get { return m_Width; } }
         public virtual int height { get { return m_Height; } }
-        // A stand-in id for the graphics side (the device plug-in only passes it back).
+        // A stand-in id for the graphics side.
         public int GetNativeTextureID() { return m_NativeId; }
     }
 
@@ -115,7 +115,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool m_Playing = true, m_Paused;
-        public bool isPlaying { get { return m_Playing; } }
         public bool isPaused { get { return m_Paused; } }
 
         public void Play(bool withChildren)
@@ -134,8 +133,8 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAlignment { Left, Center, Right }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAlignment { Center = 1 }
+    public enum TextAnchor { MiddleCenter = 4 }
 
     public class GUIText : Behaviour
     {
