@@ -40,8 +40,12 @@ namespace Tests
 			Assert.Equal(2, backgrounds.Length);
 			Assert.All(backgrounds, b => Assert.Equal(768f, b.dimensions.y));
 			Assert.Contains("TheClinicians", Playing());
-			Assert.All(backgrounds, b => Assert.True(b.GetComponentInChildren<MoveBy>().IsRunning));
+			// The copy sits one image (768 px, 7.68 units) above; both scroll down an image in 20 s.
+			Assert.Equal(7.68f, backgrounds[1].transform.position.y - backgrounds[0].transform.position.y, 3);
+			float startY = backgrounds[0].transform.position.y;
 			Host.Run(4f, Frame);
+			Assert.InRange(startY - backgrounds[0].transform.position.y, 1.4f, 1.6f);
+			Assert.Equal(7.68f, backgrounds[1].transform.position.y - backgrounds[0].transform.position.y, 3);
 			Assert.False(Scene.Current().SceneEvents.IsRunning);
 			SequenceGroup exit = title.transform.Find("ExitAction").GetComponent<SequenceGroup>();
 			Assert.False(exit.IsDone);

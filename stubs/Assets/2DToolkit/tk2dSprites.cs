@@ -32,6 +32,14 @@ public class tk2dBaseSprite : MonoBehaviour
 	{
 		_spriteName = spriteName;
 	}
+
+	/// <summary>The mesh a sized sprite draws: its dimensions (pixels) in units, centred, on its MeshRenderer.</summary>
+	protected void Build(Vector2 dimensions)
+	{
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>() ?? gameObject.AddComponent<MeshRenderer>();
+		float pixelsPerMeter = tk2dCamera.Instance != null ? tk2dCamera.Instance.CameraSettings.orthographicPixelsPerMeter : 100f;
+		meshRenderer.localBounds = new Bounds(Vector3.zero, new Vector3(dimensions.x, dimensions.y, 0f) / pixelsPerMeter);
+	}
 }
 
 public class tk2dSprite : tk2dBaseSprite { }
@@ -44,8 +52,10 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 	public Vector2 dimensions
 	{
 		get { return _dimensions; }
-		set { _dimensions = value; }
+		set { _dimensions = value; Build(_dimensions); }
 	}
+
+	void Awake() { Build(_dimensions); }
 }
 
 /// <summary>Tiled sprite; dimensions are in pixels.</summary>
@@ -56,6 +66,8 @@ public class tk2dTiledSprite : tk2dBaseSprite
 	public Vector2 dimensions
 	{
 		get { return _dimensions; }
-		set { _dimensions = value; }
+		set { _dimensions = value; Build(_dimensions); }
 	}
+
+	void Awake() { Build(_dimensions); }
 }

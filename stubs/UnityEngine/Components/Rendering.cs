@@ -62,8 +62,10 @@ namespace UnityEngine
             }
             set { m_SharedMaterial = value; m_Instance = null; }
         }
-        // There is no mesh, so the bounds are an empty box at the object's position.
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        [SerializeField] Bounds m_LocalBounds;
+        // There is no mesh: the box drawn, in the object's space, is what the drawing component (a sprite) sets; empty by default.
+        public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
+        public Bounds bounds { get { return Collider.BoxBounds(transform, m_LocalBounds.center, m_LocalBounds.size); } }
         // Seen when enabled and inside the view of an enabled camera whose culling mask has the object's layer.
         public bool isVisible
         {
