@@ -107,10 +107,7 @@ namespace Tests
 			Assert.Contains("key=\"KoleChronicle\" isNew=\"false\"", PlayerPrefs.GetString("_GlobalChronicles"));
 
 			// A new run of the game over the same PlayerPrefs file.
-			Host.Reset();
-			Host.DataPath = StartScenes.FindDataPath();
-			Host.PlayerPrefsPath = PrefsFile;
-			StartScenes.RegisterPrefabs();
+			NewWorld();
 			MainGameRooms.Register();
 			Start(new Episode("Save", null));
 			status = PlayerStatus.Instance;

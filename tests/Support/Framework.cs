@@ -52,11 +52,7 @@ namespace Tests
 		/// <summary>The game started again over the same PlayerPrefs file: a new world, the level opened anew.</summary>
 		protected void Restart(string level)
 		{
-			Host.Reset();
-			AppTool.IsQuitting = false;
-			Host.DataPath = StartScenes.FindDataPath();
-			Host.PlayerPrefsPath = PrefsFile;
-			StartScenes.RegisterPrefabs();
+			NewWorld();
 			Level(level);
 			Open(level);
 		}

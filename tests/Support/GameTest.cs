@@ -20,6 +20,13 @@ namespace Tests
 
 		protected GameTest()
 		{
+			NewWorld();
+			Host.OnLog += Log.Add;
+		}
+
+		/// <summary>A new run of the game over this test's PlayerPrefs file, with the prefabs every scene loads.</summary>
+		protected void NewWorld()
+		{
 			Host.Reset();
 			// A new run of the game: flags kept for the whole process start over.
 			Shared.AppTool.IsQuitting = false;
@@ -28,7 +35,6 @@ namespace Tests
 					type.GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.SetValue(null, false);
 			Host.DataPath = StartScenes.FindDataPath();
 			Host.PlayerPrefsPath = PrefsFile;
-			Host.OnLog += Log.Add;
 			StartScenes.RegisterPrefabs();
 		}
 
