@@ -51,6 +51,8 @@ public static class StartScenes
 					Host.SetField(component, "_willPlayCrossScene", true);
 					Host.SetField(component, "_initialMaxLoopCount", -1);
 					Host.SetField(component, "_allowConcurrentDupiclates", false);
+					// One track at a time: a new one fades the old one out.
+					Host.SetField(component, "_maxConcurrentSound", 1);
 				}
 				return soundType;
 			});

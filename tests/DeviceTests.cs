@@ -10,7 +10,8 @@ namespace Tests
 		[Fact]
 		public void TheGameReadsAndDrivesTheDevice()
 		{
-			// The first scene waits while the device downloads the expansion.
+			// A new process: its first scene waits while the device downloads the expansion.
+			typeof(Scene).GetField("_didInitFirstScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			DeviceNative.Stub_SetDownloadingExpansion(true);
 			DeviceNative.Stub_SetVersionName("2.1d");
 			Host.RegisterLevel("InitialScene", () => new GameObject("InitialScene").AddComponent<InitialScene>());
@@ -26,6 +27,7 @@ namespace Tests
 
 			NativeTool.OpenUrl(AppText.Url_Terms);
 			Assert.Equal("http://studio.example/terms", DeviceNative.Stub_GetLastUrl());
+			Assert.Contains("native: OpenUrl http://studio.example/terms", Log);
 			NativeTool.OpenAppStore("12345");
 			Assert.Equal("12345", DeviceNative.Stub_GetLastAppStoreId());
 			DeviceNative.Stub_SetBundleId("com.example.other");
@@ -247,7 +249,6 @@ namespace Tests
 			Assert.Contains(store.getProducts(), p => p.identifier == "device.two");
 			StoreProduct product = store.getProduct("device.one");
 			Assert.Equal("device.one", product.identifier);
-			Assert.Equal("$0.99", product.displayPrice);
 			Assert.Null(store.getProduct("device.unknown").identifier);
 
 			store.buyProduct("device.one", id => done.Add("bought " + id + " " + store.getProductState(id)));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using MainGame;
 using Shared;
 using Shared.Action;
@@ -94,19 +93,8 @@ namespace Tests
 			GameObject idle = null;
 			Scene scene = LoadScene(root => {
 				Child(root, "Ground", new Vector3(0f, -0.5f, 0f)).AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
-				GameObject body = Child(root, "Player");
-				CharacterController controller = body.AddComponent<CharacterController>();
-				controller.center = new Vector3(0f, 1f, 0f);
-				animator = body.AddComponent<Animator>();
-				PlayerCameraController rig = Add<PlayerCameraController>(body, "CameraRig");
-				Camera camera = Add<Camera>(rig.gameObject, "Camera");
-				player = body.AddComponent<Player>();
-				Host.SetField(player, "_animator", animator);
-				Host.SetField(player, "_characterController", controller);
-				Host.SetField(player, "_cameraController", rig);
-				Host.SetField(rig, "_player", player);
-				Host.SetField(rig, "_camera", camera);
-				Host.SetField(rig, "_meshRenderers", new List<SkinnedMeshRenderer>());
+				player = Episode.AddPlayer(root, Vector3.zero);
+				animator = player.GetComponent<Animator>();
 				ticker = Root<UpdateEvent>(root, "Ticker");
 				ticker.Duration = 10f;
 				idle = Root<WaitForDuration>(root, "Idle").gameObject;

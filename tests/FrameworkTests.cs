@@ -22,6 +22,7 @@ namespace Tests
 				events.AddComponent<ActionRoot>();
 				Host.SetField(scene, "_sceneEvents", events.AddComponent<SequenceGroup>());
 				Host.SetField(StartScenes.Child(events, "Wait").AddComponent<WaitForDuration>(), "_duration", 1f);
+				StartScenes.Child(scene.gameObject, "Asking").AddComponent<LoadProbe>();
 			});
 			Open("Start");
 			int willLoad = 0;
@@ -49,6 +50,12 @@ namespace Tests
 			Assert.Equal(2, willLoad);
 			Assert.Empty(Errors());
 		}
+	}
+
+	/// <summary>A scene script that asks each frame whether a load runs, as the game's actions do when they end.</summary>
+	class LoadProbe : MonoBehaviour
+	{
+		void Update() { SceneLoader.GetIsLoading(); }
 	}
 
 	public class FrameworkRoomTests : FrameworkTest

@@ -194,11 +194,11 @@ namespace Tests
 			Assert.Equal(tutorial.transform.position.z - 1f, slots[0].transform.position.z, 3);
 			Assert.True(slots[0].IsActive);
 			Assert.True(slots[0].NewIndicator.activeSelf);
-			Assert.Equal("ClinicianOffice", Field<tk2dSprite>(slots[0], "_itemSprite").CurrentSprite.name);
+			Assert.Equal("ClinicianOffice", Field<string>(Field<tk2dSprite>(slots[0], "_itemSprite"), "_spriteName"));
 			Assert.False(Field<tk2dSprite>(slots[0], "_lockSprite").gameObject.activeSelf);
 			Assert.False(slots[1].IsActive);
 			tk2dSprite locked = Field<tk2dSprite>(slots[1], "_itemSprite");
-			Assert.Equal("SeraKarute", locked.CurrentSprite.name);
+			Assert.Equal("SeraKarute", Field<string>(locked, "_spriteName"));
 			Assert.Equal(0.5f, locked.color.a);
 			Assert.Equal("Grayscale", locked.GetComponent<Renderer>().material.shader.name);
 			Assert.True(Field<tk2dSprite>(slots[1], "_lockSprite").gameObject.activeSelf);
@@ -231,7 +231,7 @@ namespace Tests
 			slots = Slots(inventory);
 			Assert.Equal(10, slots.Count);
 			Assert.True(slots[0].IsActive);
-			Assert.Equal("GartelChronicle", Field<tk2dSprite>(slots[0], "_itemSprite").CurrentSprite.name);
+			Assert.Equal("GartelChronicle", Field<string>(Field<tk2dSprite>(slots[0], "_itemSprite"), "_spriteName"));
 			Assert.True(Item(inventory, "_familyTreeButton").Tk2dUiItem.gameObject.activeSelf);
 
 			Press(Item(inventory, "_backButton"));

@@ -249,7 +249,7 @@ namespace Tests
 			ItemCollectedUi shown = CloseItemCollected();
 			Assert.Equal("Police badge", Text(shown, "_messageTextMesh"));
 			Assert.Equal("Information collected", Text(shown, "_titleTextMesh"));
-			Assert.Equal("Badge", Field<tk2dSprite>(shown, "_itemSprite").CurrentSprite.name);
+			Assert.Equal("Badge", Field<string>(Field<tk2dSprite>(shown, "_itemSprite"), "_spriteName"));
 			Assert.Contains("GainItem", Played);
 			Assert.NotNull(PlayerStatus.Instance.getItem("Badge"));
 			Assert.Equal(1, Count);
@@ -384,7 +384,7 @@ namespace Tests
 				Set(e.Event<TurnOffMonitor>("TurnOff"), "_monitorObject", screen);
 			}), 1f);
 			Transform room = screen.transform.parent.Find("ScreenRoom");
-			Assert.Equal("Photo", room.GetComponentInChildren<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("Photo", Field<string>(room.GetComponentInChildren<tk2dSprite>(), "_spriteName"));
 			Assert.Equal("Crime scene photo", room.GetComponentInChildren<TMPro.TextMeshPro>().text);
 			GameObject camera = room.GetComponentInChildren<ImageEffectCamera>().gameObject;
 			Assert.True(camera.GetComponent<tk2dCamera>().enabled);

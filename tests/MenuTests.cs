@@ -225,11 +225,14 @@ namespace Tests
 
 			Host.Run(0.7f, Frame);
 			Assert.Equal("MainGame_Episode1_Intro", Application.loadedLevelName);
+			Assert.Equal("GameCredits", SingletonBehavior<SceneLoader>.Instance.PreviousScene);
+			Assert.True(Logged("EndTimedEvent", AppText.Analytics_LoadingScreen_View));
 
 			SingletonBehavior<SceneLoader>.Instance.loadScene("GameCredits");
 			Host.Run(0.5f, Frame);
 			Assert.Equal("GameCredits", Application.loadedLevelName);
-			Assert.Single(FlurryAnalytics.Events, e => e.Kind == "LogTimedEvent" && e.Name == AppText.Analytics_LoadingScreen_View.ToString());
+			foreach (string kind in new[] { "LogTimedEvent", "EndTimedEvent" })
+				Assert.Single(FlurryAnalytics.Events, e => e.Kind == kind && e.Name == AppText.Analytics_LoadingScreen_View.ToString());
 		}
 
 		[Fact]
@@ -293,7 +296,7 @@ namespace Tests
 			EpisodeSelectMenu.EpisodeSelectMenuUi menu = OpenEpisodeSelect();
 			EpisodeSelectMenu.Episode card = Assert.Single(menu.GetComponentsInChildren<EpisodeSelectMenu.Episode>());
 			Assert.Equal("Continue", card.TextMesh.text);
-			Assert.Equal("Episode1", card.transform.Find("Background").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("Episode1", Field<string>(card.transform.Find("Background").GetComponent<tk2dSprite>(), "_spriteName"));
 			Assert.Equal("Episode one", menu.transform.Find("Title").GetComponent<TMPro.TextMeshPro>().text);
 			Assert.Equal(-1, menu.GetComponentInChildren<PingPongGroup>().Direction);
 
@@ -372,7 +375,7 @@ namespace Tests
 			Assert.Equal(new[] { "TrackOne" }, Playing());
 			Host.Run(1.2f, Frame);
 			Assert.Equal("00:01", time.text);
-			Assert.Equal("PauseSymbol", rows[0].transform.Find("Status").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("PauseSymbol", Field<string>(rows[0].transform.Find("Status").GetComponent<tk2dSprite>(), "_spriteName"));
 
 			Tap(rows[0].gameObject);
 			Assert.Empty(Playing());
@@ -410,12 +413,13 @@ namespace Tests
 
 			Host.Run(3.2f, Frame);
 			Assert.Equal(new byte[] { 255, 0, 0 }, slides.Select(t => t.faceColor.a));
+			Assert.DoesNotContain("TheClinicians", Playing());
 			Host.Run(6.4f, Frame);
 			Assert.Equal(new byte[] { 0, 255, 0 }, slides.Select(t => t.faceColor.a));
 			Host.Run(12f, Frame);
 			Top<ExtrasMenu.ExtrasMenuUi>();
 			Assert.True(credits == null);
-			Assert.Contains("TheInquisitorsQuestion", Playing());
+			Assert.Equal(new[] { "TheInquisitorsQuestion" }, Playing());
 			Assert.Empty(Errors());
 		}
 

@@ -53,7 +53,7 @@ namespace Tests
 			HeaderUi header = Top<HeaderUi>();
 			Assert.Equal("Police report", Field<TextMeshPro>(header, "_titleTextMesh").text);
 			Assert.Equal("Fill the gaps", Field<TextMeshPro>(header, "_subtitleTextMesh").text);
-			Assert.Equal("Redact", Field<tk2dSprite>(header, "_iconSprite").CurrentSprite.name);
+			Assert.Equal("Redact", Field<string>(Field<tk2dSprite>(header, "_iconSprite"), "_spriteName"));
 			Assert.Equal(2, Game.GetComponentsInChildren<tk2dSlicedSprite>().Count(s => s.name.StartsWith("BlackBar")));
 
 			OpenGap("cat");
@@ -109,25 +109,31 @@ namespace Tests
 		}
 
 		[Fact]
-		public void KeyboardKeepsToTheAnswerLengthClosesOnceAndHeaderBackLeavesTheGame()
+		public void KeyboardKeepsToTheAnswerLengthSlidesOutOnceIsReusedAndHeaderBackLeavesTheGame()
 		{
 			Open("Redact");
 			OpenGap("cat");
 			KeyboardUi keyboard = Ui.getObject<KeyboardUi>();
+			float shown = keyboard.transform.position.y;
 			int closed = 0;
 			keyboard.OnClosed += k => closed++;
 			Type("cxxy");
 			Assert.Equal("cxx", keyboard.getText());
 			Assert.Equal("cxx", Shown("cat"));
 			Tap(Field<UiItem>(keyboard, "_closeKey"));
-			Assert.Equal(-1, Field<PingPongGroup>(keyboard, "_pingPongAction").Direction);
 			Assert.Equal(1, closed);
 			keyboard.closeKeyboard();
 			Assert.Equal(1, closed);
-
 			Host.Run(0.3f, Frame);
-			Assert.IsType<HeaderUi>(Ui.getTopObject());
-			Tap(Field<UiItem>(Top<HeaderUi>(), "_backButton"));
+			Assert.Equal(shown - 3f, keyboard.transform.position.y, 3);
+
+			OpenGap("mat");
+			Assert.Same(keyboard, Ui.getObject<KeyboardUi>());
+			Assert.Equal(shown, keyboard.transform.position.y, 3);
+			Assert.Equal(string.Empty, keyboard.getText());
+			Tap(Field<UiItem>(keyboard, "_closeKey"));
+			Host.Run(0.3f, Frame);
+			Tap(Field<UiItem>(Ui.getObject<HeaderUi>(), "_backButton"));
 			Host.Step(Frame);
 			Assert.Equal(0, Ui.getObjectCount());
 			Assert.Null(Object.FindObjectOfType<RedactionGameUi>());
@@ -323,7 +329,7 @@ namespace Tests
 			Assert.Contains("<#00ff00>cat</color>", text.text);
 			Assert.Empty(Logged(AppText.Analytics_MiniGame_Win));
 
-			// A hint takes out the extra tile.
+			// A hint takes out the extra tile, whatever the case of the answer.
 			lettersMenu = openMenu("mzat");
 			Tap(Field<UiItem>(lettersMenu, "_hintButton"));
 			Host.Step(Frame);
@@ -386,14 +392,16 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HeaderBackClosesTheWheelAndTakesTheHintAway()
+		public void HeaderBackClosesTheWheelAndTakesTheHintAndTheDimmerAway()
 		{
 			Open("Inacc");
 			OpenWheel("new");
+			Assert.True(Field<UiItem>(Game, "_closeButton").Tk2dUiItem.gameObject.activeInHierarchy);
 			Tap(Field<UiItem>(Ui.getObject<HeaderUi>(), "_backButton"));
-			Host.Step(Frame);
+			Host.Run(0.5f, Frame);
 			Assert.IsType<HeaderUi>(Ui.getTopObject());
 			Assert.False(Field<UiItem>(Game, "_hintButton").Tk2dUiItem.gameObject.activeInHierarchy);
+			Assert.False(Field<UiItem>(Game, "_closeButton").Tk2dUiItem.gameObject.activeInHierarchy);
 			Tap(Field<UiItem>(Game, "_hintButton"));
 			Assert.Equal("new", Word("new").PlayerAnswer);
 			Assert.Empty(Errors());

@@ -37,6 +37,14 @@ namespace MiniGame
 		{
             UiManager uiManager = UiManager.Instance;
 
+            // A closed keyboard stays on top to be reused for the next gap, so it is taken off
+            // before the header's own back press is handled.
+            KeyboardUi keyboard = uiManager.getTopObject() as KeyboardUi;
+            if (keyboard != null && !keyboard.IsOpened)
+            {
+                uiManager.popObject(false);
+            }
+
             if (uiManager.getTopObject() == this)
             {
                 // Returning to an inventory or chronicles menu already in the stack takes

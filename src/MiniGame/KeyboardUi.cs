@@ -28,6 +28,7 @@ namespace MiniGame
 
         private string _text = string.Empty;
         public int? MaxCharacters { get; set; }
+        public bool IsOpened { get { return _pingPongAction.Direction == 1; } }
 
         public override void Start()
         {

@@ -12,6 +12,10 @@ namespace Shared
         [DllImport ("shared", EntryPoint="Shared_Debug_SetLogFunction")]
         private static extern void Shared_Debug_SetLogFunction(DebugLogDelegate callback);
         private delegate void DebugLogDelegate( string messsage );
+        /// <summary>
+        /// Held for the app's life, since native code keeps calling it.
+        /// </summary>
+        private static DebugLogDelegate _debugLog;
 
 		public ActionBehavior SceneEvents { get{ return _sceneEvents; } }
 		
@@ -112,6 +116,10 @@ namespace Shared
 				// so that they will be present for all scenes
 				SingletonBehavior<GameManager>.Instance.dummyCall();
 				SingletonBehavior<UiManager>.Instance.dummyCall();
+
+				// What the device logs goes to the game's log.
+				_debugLog = DebugLog;
+				Shared_Debug_SetLogFunction(_debugLog);
 
 				Application.targetFrameRate = 60;
 				Debug.Log("Screen resolution: " + Screen.currentResolution.width + ", " + Screen.currentResolution.height);

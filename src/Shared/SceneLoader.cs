@@ -15,8 +15,8 @@ namespace Shared
 		private static Scene _loadingScene;
 
 		/// <summary>
-		/// Stays true while quitting. A load flag left from an older scene is cleared once the
-		/// current scene has changed.
+		/// Stays true while quitting. A load flag left from an older scene that still stands is
+		/// cleared once the current scene has changed; a destroyed one means the load goes on.
 		/// </summary>
 		public static bool GetIsLoading(bool shouldCheckScene = true)
 		{
@@ -25,7 +25,7 @@ namespace Shared
 			{
 				isLoading = true;
 			}
-			else if(isLoading && shouldCheckScene && _loadingScene != Scene.Current())
+			else if(isLoading && shouldCheckScene && _loadingScene != null && _loadingScene != Scene.Current())
 			{
 				isLoading = false;
 				_isLoading = false;
@@ -93,6 +93,13 @@ namespace Shared
 			SingletonBehavior<TouchManager>.Instance.enabled = false;
 			_isLoading = true;
 
+			raiseSceneWillLoad();
+
+			PreviousScene = Application.loadedLevelName;
+		}
+
+		private void raiseSceneWillLoad()
+		{
 			// Handlers are fired once and then dropped, so they must subscribe again for each
 			// load.
 			if (OnSceneWillLoad != null)
@@ -100,8 +107,6 @@ namespace Shared
 				OnSceneWillLoad();
 				OnSceneWillLoad = null;
 			}
-
-			PreviousScene = Application.loadedLevelName;
 		}
 
 		private void onLoadingEnd()
@@ -140,7 +145,9 @@ namespace Shared
 			{
 				yield return null;
 			}
-			
+
+			// The loading scene is left as well, so its handlers run before the target loads.
+			raiseSceneWillLoad();
 			StartCoroutine(waitForNextScene());
 		}
 

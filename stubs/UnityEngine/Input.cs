@@ -23,7 +23,7 @@ namespace UnityEngine
         static Touch[] frameTouches = new Touch[0];
         static bool mouseHeld, mouseWasHeld;
         static Vector3 mouse;
-        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), previousKeys = new HashSet<KeyCode>();
+        static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static string frameString = "";
 
         public static int touchCount { get { return frameTouches.Length; } }
@@ -47,7 +47,6 @@ namespace UnityEngine
                 mouse = new Vector3(t.position.x, t.position.y, 0f);
                 mouseHeld = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
             }
-            previousKeys = keys;
             keys = hostKeys;
             hostKeys = new HashSet<KeyCode>();
             frameString = hostString;
@@ -78,7 +77,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            hostTouches.Clear(); hostKeys.Clear(); keys.Clear(); previousKeys.Clear();
+            hostTouches.Clear(); hostKeys.Clear(); keys.Clear();
             hostString = frameString = "";
             frameTouches = new Touch[0];
             mouseHeld = mouseWasHeld = false;

@@ -22,8 +22,8 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv" };
-        static readonly string[] audioExtensions = { ".wav", ".ogg", ".mp3" };
+        static readonly string[] textExtensions = { ".txt", ".bytes" };
+        static readonly string[] audioExtensions = { ".wav" };
 
         internal static readonly List<string> folders = new List<string>();
         internal static readonly Dictionary<string, Func<GameObject>> prefabBuilders = new Dictionary<string, Func<GameObject>>();

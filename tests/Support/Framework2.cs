@@ -165,19 +165,19 @@ namespace Tests
 		{
 			Host.RegisterPrefab("Cutscenes/First", () => {
 				GameObject first = new GameObject("First");
-				first.AddComponent<Cutscene>().Duration = 1f;
+				Host.SetField(first.AddComponent<Cutscene>(), "duration", 1f);
 				F.Add<DirectorGroup>(first, "Director");
 				TriggerCutsceneEvent half = F.Add<TriggerCutsceneEvent>(first, "Half");
-				half.Firetime = 0.5f;
+				Host.SetField(half, "firetime", 0.5f);
 				Host.SetField(half, "_eventName", "Half");
 				CinemaAudioOverride voice = F.Add<CinemaAudioOverride>(first, "Voice");
-				voice.Firetime = 0.1f;
-				voice.Duration = 0.6f;
+				Host.SetField(voice, "firetime", 0.1f);
+				Host.SetField(voice, "duration", 0.6f);
 				Host.SetField(voice, "_textKey", Line1);
 				F.Root<WaitForDuration>(first, "Actor", false).Duration = 5f;
 				ActorTrackGroup track = F.Add<ActorTrackGroup>(first, "ActorTrack");
 				Host.SetField(track, "actor", first.transform.Find("Actor"));
-				F.Add<ActionRootStarter>(track.gameObject, "Play").Firetime = 0.2f;
+				Host.SetField(F.Add<ActionRootStarter>(track.gameObject, "Play"), "firetime", 0.2f);
 				return first;
 			});
 			Host.RegisterPrefab("Fade", () => {
@@ -204,7 +204,7 @@ namespace Tests
 		{
 			Scene = F.LoadScene<MainGameScene>(scene => {
 				GameObject second = F.Child(scene, "SecondCutscene");
-				second.AddComponent<Cutscene>().Duration = 0.5f;
+				Host.SetField(second.AddComponent<Cutscene>(), "duration", 0.5f);
 				F.Add<DirectorGroup>(second, "Director");
 				second.SetActive(false);
 				Events = F.Root<CutsceneSequenceGroup>(scene, "SceneEvents", false);

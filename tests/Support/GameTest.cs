@@ -67,6 +67,17 @@ namespace Tests
 			}
 		}
 
+		/// <summary>A field of the object or its base classes, as a scene file sets it.</summary>
+		protected static T Field<T>(object target, string name)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+				if (field != null) return (T)field.GetValue(target);
+			}
+			throw new MissingFieldException(name);
+		}
+
 		/// <summary>Errors and exceptions the game logged.</summary>
 		protected string[] Errors()
 		{

@@ -72,16 +72,6 @@ namespace Tests
 		}
 
 		protected static string Text(object target, string field) { return Field<TextMeshPro>(target, field).text; }
-
-		protected static T Field<T>(object target, string name)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-				if (field != null) return (T)field.GetValue(target);
-			}
-			throw new MissingFieldException(name);
-		}
 	}
 
 	/// <summary>
@@ -119,26 +109,10 @@ namespace Tests
 			Host.SetField(Scene, "_scenePrefabs", ScenePrefabs);
 			Box(Scene.gameObject, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
 
-			GameObject player = Child(Scene.gameObject, "Player", playerPosition);
-			CharacterController controller = player.AddComponent<CharacterController>();
-			controller.center = new Vector3(0f, 1.1f, 0f);
-			controller.height = 2.2f;
-			Animator animator = player.AddComponent<Animator>();
-			CameraRig = Child(player, "CameraRig", new Vector3(0f, 1.5f, 0f)).AddComponent<PlayerCameraController>();
-			GameObject camera = Child(CameraRig.gameObject, "Camera", new Vector3(0f, 0f, -4.5f));
-			camera.tag = "MainCamera";
-			Camera = camera.AddComponent<Camera>();
-			Foot = Child(player, "Foot");
-			Trigger(Foot, new Vector3(0.2f, 0.1f, 0.3f));
-			Foot.AddComponent<Rigidbody>().isKinematic = true;
-			Foot.AddComponent<CharacterFoot>();
-			Player = player.AddComponent<Player>();
-			Host.SetField(Player, "_animator", animator);
-			Host.SetField(Player, "_characterController", controller);
-			Host.SetField(Player, "_cameraController", CameraRig);
-			Host.SetField(CameraRig, "_player", Player);
-			Host.SetField(CameraRig, "_camera", Camera);
-			Host.SetField(CameraRig, "_meshRenderers", new List<SkinnedMeshRenderer>());
+			Player = AddPlayer(Scene.gameObject, playerPosition);
+			CameraRig = Player.GetComponentInChildren<PlayerCameraController>();
+			Camera = CameraRig.GetComponentInChildren<Camera>();
+			Foot = Player.transform.Find("Foot").gameObject;
 
 			// Taps anywhere: a tap selector looping for good, first child the single tap, second the double.
 			PlayerStateController controls = Child(Scene.gameObject, "Controls").AddComponent<PlayerStateController>();
@@ -149,6 +123,31 @@ namespace Tests
 			Host.SetField(controls, "_singleTapEvent", Child(taps.gameObject, "SingleTap").AddComponent<TriggerEvent>());
 			Host.SetField(controls, "_doubleTapEvent", Child(taps.gameObject, "DoubleTap").AddComponent<TriggerEvent>());
 			Host.SetField(controls, "_player", Player);
+		}
+
+		/// <summary>The player: a character controller and animator, a camera rig with the main camera, and a foot that feels the ground.</summary>
+		public static Player AddPlayer(GameObject parent, Vector3 position)
+		{
+			GameObject body = Child(parent, "Player", position);
+			CharacterController controller = body.AddComponent<CharacterController>();
+			controller.center = new Vector3(0f, 1.1f, 0f);
+			controller.height = 2.2f;
+			Animator animator = body.AddComponent<Animator>();
+			PlayerCameraController rig = Child(body, "CameraRig", new Vector3(0f, 1.5f, 0f)).AddComponent<PlayerCameraController>();
+			GameObject camera = Child(rig.gameObject, "Camera", new Vector3(0f, 0f, -4.5f));
+			camera.tag = "MainCamera";
+			GameObject foot = Child(body, "Foot");
+			Trigger(foot, new Vector3(0.2f, 0.1f, 0.3f));
+			foot.AddComponent<Rigidbody>().isKinematic = true;
+			foot.AddComponent<CharacterFoot>();
+			Player player = body.AddComponent<Player>();
+			Host.SetField(player, "_animator", animator);
+			Host.SetField(player, "_characterController", controller);
+			Host.SetField(player, "_cameraController", rig);
+			Host.SetField(rig, "_player", player);
+			Host.SetField(rig, "_camera", camera.AddComponent<Camera>());
+			Host.SetField(rig, "_meshRenderers", new List<SkinnedMeshRenderer>());
+			return player;
 		}
 
 		/// <summary>A scene event step, run in the order added.</summary>

@@ -85,15 +85,6 @@ namespace Tests
 			Swipe(start, start + new Vector2(0f, 40f));
 		}
 
-		protected static T Field<T>(object target, string name)
-		{
-			for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null) return (T)field.GetValue(target);
-			}
-			throw new System.MissingFieldException(name);
-		}
 
 		// ---- Scene pieces ----
 
@@ -204,7 +195,14 @@ namespace Tests
 			Host.SetField(keyboard, "_characterContainer", keys);
 			Host.SetField(keyboard, "_deleteKey", Button(keyboard.gameObject, "Delete", 3.5f, -2.6f));
 			Host.SetField(keyboard, "_closeKey", Button(keyboard.gameObject, "Close", 4.8f, -2.6f));
-			Host.SetField(keyboard, "_pingPongAction", Slide(keyboard.gameObject, "Slide"));
+			// The keyboard slides up on open and back down on close, as often as it is used.
+			PingPongGroup slide = Slide(keyboard.gameObject, "Slide");
+			slide.MaxLoopCount = 0;
+			MoveBy up = Child(slide.gameObject, "Up").AddComponent<MoveBy>();
+			up.Target = keyboard.gameObject;
+			up.Offset = new Vector3(0f, 3f, 0f);
+			up.Duration = 0.1f;
+			Host.SetField(keyboard, "_pingPongAction", slide);
 		}
 
 		static void BuildItemCollected()

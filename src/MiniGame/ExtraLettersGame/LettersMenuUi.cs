@@ -57,7 +57,7 @@ namespace MiniGame.ExtraLettersGame {
                 // Example: with correct "cat" and tiles "c","x","a","t", the hint removes "x". If
                 // the leading tiles all match, it removes the first extra tile.
                 if(i < _correctAnswer.Length) {
-                    if(tile.getLetter() != _correctAnswer[i].ToString()) {
+                    if(tile.getLetter().ToLower() != _correctAnswer[i].ToString().ToLower()) {
                         //-- Remove the first tile that doesn't match the answer.
                         tileToRemove = tile;
                         break;

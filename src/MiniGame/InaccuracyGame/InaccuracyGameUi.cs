@@ -84,12 +84,9 @@ namespace MiniGame.InaccuracyGame
 
 		private void onClickCloseButton(UiItem button)
 		{
-			// Close-button and hint-button cleanup runs only if a choice menu was actually popped.
-			if (SingletonBehavior<UiManager>.Instance.popObject<ChoiceMenuUi>())
-			{
-				disableCloseButton();
-				_hintButton.Tk2dUiItem.gameObject.SetActive(false);
-			}
+			// Close-button and hint-button cleanup runs in onChoiceMenuExit, once a choice menu is
+			// actually popped.
+			SingletonBehavior<UiManager>.Instance.popObject<ChoiceMenuUi>();
 		}
 
 		public override void init(MainGame.PlayerItem playerItem)
@@ -184,7 +181,9 @@ namespace MiniGame.InaccuracyGame
 
         public void onChoiceMenuExit(UiObject choiceMenu)
         {
-            // The hint needs an open choice, so it goes with the menu however the menu was closed.
+            // The close and hint buttons need an open choice, so they go with the menu however
+            // the menu was closed.
+            disableCloseButton();
             _hintButton.Tk2dUiItem.gameObject.SetActive(false);
             if (_currentAnswerInfo != null)
             {

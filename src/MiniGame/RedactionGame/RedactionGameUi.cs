@@ -207,7 +207,10 @@ namespace MiniGame.RedactionGame
                     // Passing empty discards the typed text; the revealed hint prefix is drawn
                     // from HintCount. The keyboard is cleared only when it edits this gap.
                     updateAnswerText(hintInfo, string.Empty, true);
-                    if (hintInfo == _currentAnswerInfo) clearInputView();
+                    if (hintInfo == _currentAnswerInfo)
+                    {
+                        clearInputView();
+                    }
                 };
                 animateAnswerInfoIn(hintInfo);
             }
@@ -536,8 +539,6 @@ namespace MiniGame.RedactionGame
 
             keyboard.OnClosed += (ui) =>
             {
-                // A closed keyboard leaves the stack, so the header's back press reaches the header.
-                SingletonBehavior<UiManager>.Instance.popObject<KeyboardUi>();
                 onClickCloseInputButton(null);
             };
             keyboard.openKeyboard();

@@ -4,11 +4,6 @@ using UnityEngine;
 
 public class tk2dSpriteCollectionData : MonoBehaviour { }
 
-public class tk2dSpriteDefinition
-{
-	public string name;
-}
-
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public enum Anchor { LowerLeft = 0, UpperLeft = 6 }
@@ -20,12 +15,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	{
 		get { return _color; }
 		set { _color = value; }
-	}
-
-	/// <summary>The sprite shown, by name.</summary>
-	public tk2dSpriteDefinition CurrentSprite
-	{
-		get { tk2dSpriteDefinition definition = new tk2dSpriteDefinition(); definition.name = _spriteName; return definition; }
 	}
 
 	public void SetSprite(string spriteName)

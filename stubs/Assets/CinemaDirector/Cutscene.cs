@@ -20,11 +20,7 @@ namespace CinemaDirector
 
 		public CutsceneState State { get { return state; } }
 
-		public float Duration
-		{
-			get { return duration; }
-			set { duration = value; }
-		}
+		public float Duration { get { return duration; } }
 
 		public float RunningTime { get { return runningTime; } }
 

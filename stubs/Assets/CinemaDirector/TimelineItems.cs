@@ -16,17 +16,9 @@ namespace CinemaDirector
 		[SerializeField] float firetime;
 		[SerializeField] float duration;
 
-		public float Firetime
-		{
-			get { return firetime; }
-			set { firetime = value; }
-		}
+		public float Firetime { get { return firetime; } }
 
-		public float Duration
-		{
-			get { return duration; }
-			set { duration = value; }
-		}
+		public float Duration { get { return duration; } }
 
 		public Cutscene Cutscene { get { return GetComponentInParent<Cutscene>(); } }
 
@@ -147,11 +139,7 @@ namespace CinemaDirector
 	{
 		public Camera shotCamera;
 
-		public float CutTime
-		{
-			get { return Firetime; }
-			set { Firetime = value; }
-		}
+		public float CutTime { get { return Firetime; } }
 
 		internal override void Step(float from, float to, float deltaTime, bool isPlaying)
 		{

@@ -12,11 +12,10 @@ namespace UnityEngine
         public float length { get { return m_Length; } }
         public int frequency { get { return m_Frequency; } }
 
-        // Used by Resources for .wav/.ogg/.mp3 files. Only a WAV header is read; other formats get length 0.
+        // Used by Resources for .wav files. Only the WAV header is read.
         internal static AudioClip FromFile(string filePath)
         {
             var clip = new AudioClip { name = Path.GetFileNameWithoutExtension(filePath) };
-            if (!filePath.EndsWith(".wav", StringComparison.OrdinalIgnoreCase)) return clip;
             using (var r = new BinaryReader(File.OpenRead(filePath)))
             {
                 if (r.BaseStream.Length < 12 || new string(r.ReadChars(4)) != "RIFF") return clip;
