@@ -11,7 +11,7 @@ namespace Tests
 		public void TheGameReadsAndDrivesTheDevice()
 		{
 			// A new process: its first scene waits while the device downloads the expansion.
-			typeof(Scene).GetField("_didInitFirstScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			NewProcess();
 			DeviceNative.Stub_SetDownloadingExpansion(true);
 			DeviceNative.Stub_SetVersionName("2.1d");
 			Host.RegisterLevel("InitialScene", () => new GameObject("InitialScene").AddComponent<InitialScene>());

@@ -457,7 +457,7 @@ namespace Tests
 		public void StartUpReportsCrashesHidesTheKeyboardFieldSetsEnglishStartsAnalyticsLogsCutscenesAndTheDebugMenuGivesEveryItem()
 		{
 			// A new process: its first scene starts the game manager, which runs the hooks.
-			typeof(Scene).GetField("_didInitFirstScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			NewProcess();
 			Stub_SetVersionName("1.0d");
 			CrashlyticsManager.IsStarted = false;
 			TouchScreenKeyboard.hideInput = false;

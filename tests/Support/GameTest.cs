@@ -38,6 +38,12 @@ namespace Tests
 			StartScenes.RegisterPrefabs();
 		}
 
+		/// <summary>As in a new process, the next scene runs the first scene's one-time setup.</summary>
+		protected static void NewProcess()
+		{
+			typeof(Shared.Scene).GetField("_didInitFirstScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
+
 		public virtual void Dispose()
 		{
 			Host.OnLog -= Log.Add;
