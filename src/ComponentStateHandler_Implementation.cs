@@ -81,7 +81,7 @@ public class ParticleStateHandler : ComponentStateHandler<Transform>
 		_particleSystems.Clear();
 		foreach (var particleSystem in _component.GetComponentsInChildren<ParticleSystem>())
 		{
-			if (!particleSystem.isPaused)
+			if (particleSystem.isPlaying)
 				_particleSystems.Add(particleSystem);
 		}
 	}

@@ -145,6 +145,8 @@ namespace Tests
 			keyboard.done = true;
 			Host.Step(Frame);
 			Assert.False(input.IsOpened);
+			input.setText("xyz");
+			Assert.Equal("xyz", changes[changes.Count - 1]);
 			Object.Destroy(input);
 			Host.Step(Frame);
 			Assert.Equal(1, closed);
@@ -299,6 +301,15 @@ namespace Tests
 			Assert.Equal(VideoTextureState.Done, video.getState());
 			Host.Run(0.5f, Frame);
 			Assert.Equal(new[] { "ready", "complete" }, events);
+
+			// Another video is hidden until it is ready, then shown at its own size.
+			DeviceNative.Stub_SetVideoSize(320, 240);
+			video.setPath("Videos/Outro.mp4");
+			Assert.False(renderer.enabled);
+			Host.Step(Frame);
+			Assert.Equal(new[] { "ready", "complete", "ready" }, events);
+			Assert.True(renderer.enabled);
+			Assert.Equal(320, renderer.material.mainTexture.width);
 			Assert.Empty(Errors());
 		}
 
@@ -397,6 +408,7 @@ namespace Tests
 			Object.Destroy(monitor.gameObject);
 			Host.Step(Frame);
 			Assert.True(loaded[0] == null);
+			Assert.True(texture == null);
 			Assert.Empty(Errors());
 		}
 
@@ -408,6 +420,9 @@ namespace Tests
 				GameObject desk = new GameObject("Desk");
 				desk.transform.parent = office.transform;
 				desk.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { mainTexture = new Texture2D(4, 4) };
+				GameObject lamp = new GameObject("Lamp");
+				lamp.transform.parent = office.transform;
+				lamp.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 			});
 			LoadPlainScene();
 			ScenePreloader preloader = null;

@@ -98,6 +98,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ReverseActionPlaysARunningTweenBackOverItsShareOfItsSetDurationEachTime()
+		{
+			LoadScene();
+			GameObject target = new GameObject("Target");
+			GameObject actions = new GameObject("Actions");
+			MoveTo move = actions.AddComponent<MoveTo>();
+			move.Target = target;
+			move.Position = new Vector3(4f, 0f, 0f);
+			move.Duration = 4f;
+			move.EaseType = EaseType.Linear;
+			ReverseTimedAction reverse = actions.AddComponent<ReverseTimedAction>();
+			reverse.Action = move;
+			reverse.Duration = 2f;
+			for (int run = 0; run < 2; run++)
+			{
+				move.resetAction();
+				move.beginAction();
+				Host.Run(2f, Frame);
+				reverse.resetAction();
+				reverse.beginAction();
+				// Half of the move was done, so the way back takes half of the 2 s.
+				Host.Run(0.5f, Frame);
+				Assert.InRange(target.transform.position.x, 0.5f, 1.5f);
+				Host.Run(0.6f, Frame);
+				Near(Vector3.zero, target.transform.position);
+				Assert.True(reverse.IsDone && reverse.DidSucceed);
+			}
+			Assert.Empty(Errors());
+		}
+
+		[Fact]
 		public void PingPongGroupPlaysForwardWaitsAndPlaysBackwardFromWhereAFlipCaughtIt()
 		{
 			Scene scene = LoadScene();

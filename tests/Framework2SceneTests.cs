@@ -35,6 +35,7 @@ namespace Tests
 			Assert.False(scene.Listener.IsDone);
 			Host.Run(0.3f, Frame);
 			Assert.True(scene.Listener.IsDone);
+			Assert.Equal("CloseCamera", CutsceneManager.Instance.getCutsceneCamera()?.name);
 
 			Assert.True(RunUntil(() => scene.Events.IsDone, 5f));
 			Assert.Equal(new List<string> { "First", "SecondCutscene" }, started);

@@ -138,5 +138,23 @@ namespace Tests
 			Assert.Equal(1.5f, animator.speed);
 			Assert.Empty(Errors());
 		}
+
+		[Fact]
+		public void ParticlesPlayingAtAPauseStopAndComeBackAndOnesThatHadFinishedStayStopped()
+		{
+			LoadScene();
+			GameObject effects = new GameObject("Effects");
+			ParticleSystem smoke = effects.AddComponent<ParticleSystem>();
+			ParticleSystem spark = Child(effects, "Spark", Vector3.zero).AddComponent<ParticleSystem>();
+			// A system whose run has ended is stopped, not paused.
+			Host.SetField(spark, "m_Playing", false);
+			ParticleStateHandler handler = new ParticleStateHandler(effects.transform);
+			handler.saveGameState();
+			handler.resetGameState();
+			Assert.False(smoke.isPlaying);
+			handler.restoreGameState();
+			Assert.True(smoke.isPlaying);
+			Assert.False(spark.isPlaying);
+		}
 	}
 }

@@ -142,6 +142,24 @@ namespace Tests
 			Host.Step();
 			Assert.True(first == null && second == null && third == null);
 			Assert.Equal(0, Ui.getObjectCount());
+
+			// A destroyed screen in the stack is passed over: the live one below it comes back, then goes with the next pop.
+			UiObject lower = Screen<UiObject>("Lower"), lost = Screen<UiObject>("Lost"), upper = Screen<UiObject>("Upper");
+			log.Clear();
+			foreach (UiObject screen in new[] { lower, upper })
+			{
+				screen.OnExit += o => log.Add("exit " + o.name);
+				screen.OnEnterForeground += o => log.Add("back " + o.name);
+			}
+			Ui.pushObject(lower, null);
+			Ui.pushObject(lost, null);
+			Ui.pushObject(upper, null);
+			Object.Destroy(lost.gameObject);
+			Host.Step();
+			Ui.popObject();
+			Ui.popObject();
+			Assert.Equal(new[] { "back Lower", "exit Upper", "exit Lower" }, log);
+			Assert.Equal(0, Ui.getObjectCount());
 			Assert.Empty(Errors());
 		}
 
@@ -274,6 +292,8 @@ namespace Tests
 			TextManager texts = Singleton<TextManager>.Instance;
 			Assert.Equal("Good evening, Ada.\nThe museum closes at 9...", texts.getText("Framework/Greeting", "name", "Ada", "hour", 9));
 			Assert.Null(texts.getText("Framework/Missing"));
+			Assert.Equal("3 clues left", TextFormatter.Format("{count} {count>1?clues:clue} left", "count", 3));
+			Assert.Equal("1 clue left", TextFormatter.Format("{count} {count>1?clues:clue} left", "count", 1));
 			texts.addSupportedLocales("fr");
 			texts.setLocale("fr");
 			try

@@ -105,6 +105,10 @@ namespace Tests
 			Host.Run(1f, Frame);
 			Assert.Equal("Save_Hall", PlayerStatus.GetSavePointName("Episode1"));
 			Assert.Contains("key=\"KoleChronicle\" isNew=\"false\"", PlayerPrefs.GetString("_GlobalChronicles"));
+			// Saving again at the current save point keeps its name as it was.
+			status.saveProgress();
+			Host.Run(0.5f, Frame);
+			Assert.Equal("Save_Hall", PlayerStatus.GetSavePointName("Episode1"));
 
 			// A new run of the game over the same PlayerPrefs file.
 			NewWorld();
@@ -478,6 +482,33 @@ namespace Tests
 			Assert.Equal(new Vector3(0f, 0f, -0.01f), firstRoom.localPosition);
 			Assert.Equal(0.5f, firstRoom.localScale.x, 3);
 			Assert.Equal("Monitor_Wall", Ui.getTopObject().name);
+			Assert.Empty(Errors());
+		}
+	}
+
+	/// <summary>The cutscene overlay room comes with EpisodeTest.</summary>
+	public class MainGameWallCutsceneTests : EpisodeTest
+	{
+		[Fact]
+		public void APlayerHiddenByACutsceneWhileStoppedAtAWallStopsAtTheWallAgainAfterIt()
+		{
+			Episode episode = new Episode("Wall", e => Episode.Box(e.Scene.gameObject, "Wall", new Vector3(0f, 1f, 3f), new Vector3(4f, 2f, 1f)));
+			Start(episode, 1f);
+			Player player = episode.Player;
+			TapScreen();
+			Host.Run(1.5f, Frame);
+			Assert.Equal(PlayerState.Idle, player.getState());
+
+			CutsceneManager cutscenes = SingletonBehavior<CutsceneManager>.Instance;
+			cutscenes.setIsCutsceneSequenceEnabled(true);
+			Host.Run(0.2f, Frame);
+			Assert.False(player.gameObject.activeSelf);
+			cutscenes.setIsCutsceneSequenceEnabled(false);
+			Host.Run(0.2f, Frame);
+
+			TapScreen();
+			Host.Run(0.5f, Frame);
+			Assert.Equal(PlayerState.Idle, player.getState());
 			Assert.Empty(Errors());
 		}
 	}

@@ -295,6 +295,33 @@ namespace Tests
 			RewardShown();
 			Assert.Empty(Errors());
 		}
+
+		[Fact]
+		public void CancelledDragPutsTheTileBackAndUndimsItsNeighbour()
+		{
+			RegisterUnscramble();
+			LockedDoorTapped(3);
+			var tiles = Field<List<Tile>>(Top<UnscrambleGameUi>(), "_tiles").OrderBy(t => t.transform.position.x).ToList();
+			Vector3 rest = tiles[0].transform.position;
+			Vector2 start = Ui.getUiCamera().ScreenCamera.WorldToScreenPoint(rest);
+			Vector2 end = Ui.getUiCamera().ScreenCamera.WorldToScreenPoint(tiles[1].transform.position);
+
+			Host.Touch(start, TouchPhase.Began); Host.Step(Frame);
+			Host.Touch((start + end) / 2f, TouchPhase.Moved); Host.Step(Frame);
+			Host.Touch(end, TouchPhase.Moved); Host.Step(Frame);
+			Assert.Equal(0.5f, tiles[1].GetComponentInChildren<tk2dBaseSprite>().color.a);
+			// As when a button takes the touch: the drag is cancelled, then the finger lifts.
+			SingletonBehavior<TouchManager>.Instance.cancelCurrentTouch();
+			Host.Touch(end, TouchPhase.Ended); Host.Step(Frame);
+			Host.SetTouches();
+			Host.Run(0.6f, Frame);
+
+			Assert.Equal(rest.x, tiles[0].transform.position.x, 3);
+			Assert.Equal(rest.z, tiles[0].transform.position.z, 3);
+			Assert.Equal(1f, tiles[1].GetComponentInChildren<tk2dBaseSprite>().color.a);
+			Assert.Equal(1f, tiles[1].GetComponentInChildren<TextMeshPro>().color.a);
+			Assert.Empty(Errors());
+		}
 	}
 
 	public class MiniGameExtraLettersTests : MiniGameTest

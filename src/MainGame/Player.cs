@@ -89,8 +89,9 @@ namespace MainGame
     public void onToggleCutsceneSequence(bool isEnabled)
     {
       // Set straight to Idle without updating the animator, since the object is being hidden or
-      // shown here.
+      // shown here. Hiding stops a waiting wall coroutine, so its flag is cleared here too.
       _state = PlayerState.Idle;
+      _isHandlingWallCollision = false;
       gameObject.SetActive(!isEnabled);
 
       if (isEnabled)

@@ -181,6 +181,8 @@ namespace MainGame
         public void saveProgress()
         {
             string savePointName = GetSavePointName(GetEpisodeName());
+            // The stored name carries the "<sceneId>_" prefix, which saving adds again.
+            savePointName = savePointName.Substring(savePointName.IndexOf('_') + 1);
 
             saveProgress(savePointName);
         }
@@ -252,9 +254,8 @@ namespace MainGame
             {
                 if (item.IsChronicle && (chronicles.Exists(delegate (PlayerItem i) { return i.Key == item.Key; }) == false))
                 {
-                    // Remove 'new' flag
-                    item.IsNew = false;
-                    chronicles.Add(item);
+                    // Add a copy without the 'new' flag, leaving the inventory item's flag as it is
+                    chronicles.Add(new PlayerItem { Key = item.Key, DidComplete = item.DidComplete });
                 }
             }
 

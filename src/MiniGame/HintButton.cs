@@ -170,7 +170,7 @@ namespace MiniGame
 				// Clean up the disabled state, if it exists.
 				if (_disableStateUiItem != null)
 				{
-					_disableStateUiItem.OnClick += onClickDisabledUiItem;
+					_disableStateUiItem.OnClick -= onClickDisabledUiItem;
 					Destroy(_disableStateUiItem.gameObject);
 					_disableStateUiItem = null;
 				}

@@ -173,8 +173,9 @@ namespace MiniGame
 			float targetY = target.transform.position.y;
 			float deltaY = startY - targetY; // This is the total units we need to scroll to get the target in the middle of the screen
             // Converts world units into the scroll area's normalised value, whose range covers
-            // content length minus visible length.
-            float deltaPercent = deltaY / (scrollArea.ContentLength - scrollArea.VisibleAreaLength);
+            // content length minus visible length; with no range there is nothing to scroll.
+            float scrollLength = scrollArea.ContentLength - scrollArea.VisibleAreaLength;
+            float deltaPercent = scrollLength != 0 ? deltaY / scrollLength : 0;
             float startPercent = scrollArea.Value;
 
             SequenceGroup sequence = ActionGroup.Create<SequenceGroup>(target, true);

@@ -98,7 +98,10 @@ namespace Shared
         void resetActionBehavior(ActionBehavior actionBehavior)
         {
             GameObject go = actionBehavior.gameObject;
+            // Detached and reset like a reused plain object.
+            go.transform.parent = null;
             go.layer = 0;
+            go.transform.ResetLocalTransform();
 
             actionBehavior.resetAction();
 

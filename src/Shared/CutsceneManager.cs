@@ -107,7 +107,7 @@ namespace Shared {
 
             List<CinemaDirector.CinemaShot> shots = GetShots(_currentCutscene);
             // Sorted by fire time, the camera is that of the last shot started before the running
-            // time; null before the first shot and also after the last.
+            // time, the final shot included; null before the first shot.
             if (shots.Count > 0) {
                 shots.Sort((CinemaDirector.CinemaShot a, CinemaDirector.CinemaShot b) => {
                     return a.Firetime.CompareTo(b.Firetime);
@@ -115,12 +115,9 @@ namespace Shared {
 
                 for (int arrayIndex = 0; arrayIndex < shots.Count; ++arrayIndex) {
                     if (shots[arrayIndex].Firetime > _currentCutscene.RunningTime) {
-                        if (arrayIndex >= 1) {
-                            CinemaDirector.CinemaShot shot = shots[arrayIndex - 1];
-                            camera = shot.shotCamera;
-                        }
                         break;
                     }
+                    camera = shots[arrayIndex].shotCamera;
                 }
             }
             return camera;
@@ -163,6 +160,7 @@ namespace Shared {
         private IEnumerator addBlankCamera() {
             GameObject blankCameraObject = new GameObject("BlankCamera");
             Camera blankCamera = blankCameraObject.AddComponent<Camera>();
+            blankCamera.clearFlags = CameraClearFlags.SolidColor;
             blankCamera.backgroundColor = Color.black;
             // A culling mask of zero draws no objects, only the clear colour.
             blankCamera.cullingMask = 0;

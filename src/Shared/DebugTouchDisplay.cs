@@ -64,8 +64,9 @@ namespace Shared
 				else
 				{
 					// Carries the overshoot into the catch-up phase; the catch-up step adds this
-					// frame's delta again, so the overshoot can go negative and is clamped there.
-					_deltaTime -= _enlargeTime - Time.deltaTime;
+					// frame's delta again, so it is taken off here and the result can go negative,
+					// which is clamped there.
+					_deltaTime -= _enlargeTime + Time.deltaTime;
 					_isEnlarged = true;
 					setDistance(_maxDistance);
 				}

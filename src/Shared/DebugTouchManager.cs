@@ -61,13 +61,16 @@ namespace Shared
 
 						case TouchState.TouchEnded:
 						{
-							// The indexer throws if this finger's began was never seen, for
-							// example when debug mode was switched on mid-touch.
-							var obj = _touchDisplayMap[data.getFingerId()];
-							// Removed before shrinking so the marker destroys itself and no later
-							// move can reach it.
-							_touchDisplayMap.Remove(data.getFingerId());
-							obj.shrink();
+							// A finger whose began was never seen, for example when debug mode
+							// was switched on mid-touch, has no marker.
+							DebugTouchDisplay obj;
+							if (_touchDisplayMap.TryGetValue(data.getFingerId(), out obj))
+							{
+								// Removed before shrinking so the marker destroys itself and no
+								// later move can reach it.
+								_touchDisplayMap.Remove(data.getFingerId());
+								obj.shrink();
+							}
 							break;
 						}
 
@@ -83,7 +86,11 @@ namespace Shared
 
 		void updateTouchPosition(TouchData data)
 		{
-			var obj = _touchDisplayMap[data.getFingerId()];
+			DebugTouchDisplay obj;
+			if (!_touchDisplayMap.TryGetValue(data.getFingerId(), out obj))
+			{
+				return;
+			}
 			var screenPos = data.getCurrentPosition();
 
 			// Z of 0.5 matches the local depth given at creation.

@@ -51,8 +51,9 @@ namespace Shared
 		public void OnDestroy()
 		{
 			// Destroying the camera also destroys the object it renders, by default its whole
-			// root.
+			// root, and the texture it rendered into.
 			Destroy(_renderObject);
+			Destroy(GetComponent<Camera>().targetTexture);
 		}
 
 		public void OnPreCull()

@@ -90,8 +90,12 @@ namespace Shared
 					int milliseconds = 0;
 					while (handledTextures < _preloadedMaterials.Count && milliseconds < maxHandleMs)
 					{
-						Texture texture = _preloadedMaterials[handledTextures].mainTexture;
-						texture.GetInstanceID();
+						// An empty material slot or a material with no main texture has nothing to groom.
+						Material material = _preloadedMaterials[handledTextures];
+						if (material != null && material.mainTexture != null)
+						{
+							material.mainTexture.GetInstanceID();
+						}
 						_progress += progressIncrement;
 
 						// Milliseconds is only the millisecond part, so a pass over one second

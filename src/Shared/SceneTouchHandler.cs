@@ -68,7 +68,7 @@ namespace Shared
 			var depth = transform.position - camera.transform.position;
 			var zDistance = Vector3.Dot(depth, camera.transform.forward);
 			var screenPoint = new Vector3(screenPosition.x, screenPosition.y, zDistance);
-			var worldPosition = Camera.main.ScreenToWorldPoint(screenPoint);
+			var worldPosition = camera.ScreenToWorldPoint(screenPoint);
 
 			return worldPosition;
 		}

@@ -79,7 +79,7 @@ namespace Shared
 			//@NOTE: Argument variables.
 			if (variables.TryGetValue(variableName, out value))
 			{
-				variableRawValue = value.ToString();
+				variableRawValue = Convert.ToString(value); //@NOTE: A null value gives an empty string.
 			}
 			//@NOTE: AppText variables. But lets only resolve the string that matches this name and make sure we don't go into any infinite loops. 
 			else
@@ -162,13 +162,12 @@ namespace Shared
 					//@NOTE: If this boolean expression is true, jump directly to the left hand side.
 					if (booleanResult)
 					{
-						// The branch text is expected wrapped in its own braces after the '?',
-						// which these offsets strip, e.g. "x?{yes}:{no}" gives "yes".
-						int leftHandSideLength = colonIndex - questionMarkIndex - 3;
+						// The branch text stands between the '?' and the ':', e.g. "x?yes:no" gives "yes".
+						int leftHandSideLength = colonIndex - questionMarkIndex - 1;
 						if (leftHandSideLength > 0)
 						{
-							//@NOTE: 2 == length of "? and {", 3 == that plus the length of "{". 
-							variableString = variableName.Substring(questionMarkIndex + 2, leftHandSideLength);
+							//@NOTE: 1 == length of "?". 
+							variableString = variableName.Substring(questionMarkIndex + 1, leftHandSideLength);
 						}
 						else
 						{
@@ -178,9 +177,9 @@ namespace Shared
 					//@NOTE: This boolean expression is false, lets jump directly to the right hand side.
 					else
 					{
-						if ((colonIndex + 2) <= variableName.Length) //@NOTE: Need to check as we may not have anything on the right hand side?
+						if ((colonIndex + 1) <= variableName.Length) //@NOTE: Need to check as we may not have anything on the right hand side?
 						{
-							variableString = variableName.Substring(colonIndex + 2); //@NOTE: There's 2 more chars, "}" and ":". Don't want these. It's safe, there's an assumption that we wouldn't have a colon without the "end moustache". 
+							variableString = variableName.Substring(colonIndex + 1); //@NOTE: Everything after the ":" is the false branch.
 						}
 					}
 				}

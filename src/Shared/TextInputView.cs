@@ -111,8 +111,10 @@ namespace Shared {
 
             if (_text != text) {
                 _text = text;
-                // Written back so the keyboard shows the truncated text.
-                _keyboard.text = text;
+                // Written back so an open keyboard shows the truncated text.
+                if (_keyboard != null) {
+                    _keyboard.text = text;
+                }
 
                 if (OnTextChanged != null) {
                     OnTextChanged(this);

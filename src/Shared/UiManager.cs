@@ -292,10 +292,12 @@ namespace Shared
                     info.Transition.undoTransition(this.getValidObjectStack());
                 }
 
-                // Enter the new top object.
-                if (skipCallback == false && _objectStack.Count > 0)
+                // Enter the new top object, the topmost one not destroyed. Popping a destroyed
+                // entry enters nothing, since the pop goes on to the entry below it.
+                List<UiObjectPushInfo> validStack = this.getValidObjectStack();
+                if (skipCallback == false && validStack.Count > 0 && info.UiObject != null)
                 {
-                    UiObjectPushInfo newTopObjectInfo = _objectStack[_objectStack.Count - 1];
+                    UiObjectPushInfo newTopObjectInfo = validStack[validStack.Count - 1];
                     UiObject newTopObject = newTopObjectInfo.UiObject;
                     UiObject[] objectList = newTopObject.GetComponentsInChildren<UiObject>(true);
                     foreach (UiObject obj in objectList)

@@ -132,6 +132,7 @@ namespace Shared {
 			OnVideoReady = null;
 
             releaseVideoTexture();
+            Destroy(_videoTexture);
 		}
 		
 		public void Update() {
@@ -212,9 +213,13 @@ namespace Shared {
 				
 				_videoTextureHandle = Shared_VideoTexture_New(AppTool.GetResourcePath(_videoPath), AppTool.GetResourcePath(_audioPath), _shouldStream);
 				if (_videoTextureHandle != IntPtr.Zero) {
+					// Back to zero size, so Update takes the new video's size.
+					_videoTexture.Resize(0, 0);
 					Shared_VideoTexture_SetTexture(_videoTextureHandle, _videoTexture.GetNativeTextureID());
-					// Hidden until the first frame has been written, so no empty texture shows.
+					// Hidden until the first frame has been written, so no empty texture shows; the
+					// new video reports its ready again.
 					GetComponent<Renderer>().enabled = false;
+					_didInitTexture = false;
 				}
 			}
 		}

@@ -101,8 +101,9 @@ namespace Shared {
         }
 
         public void Update() {
-            // Polling stops once Loaded is reached, so OnLoaded fires at most once per component.
-            if (_state != WebViewState.Loaded) {
+            // Polling stops once Loaded is reached, so OnLoaded fires at most once per component,
+            // and once the handle has been freed.
+            if (_state != WebViewState.Loaded && _webViewHandle != System.IntPtr.Zero) {
                 WebViewState state = (WebViewState)Shared_WebView_GetState(_webViewHandle);
                 if (_state != state) {
                     _state = state;

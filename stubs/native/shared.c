@@ -6,6 +6,7 @@
  *   void Stub_SetVersionName(const char*)       default "1.0" (a name ending in "d" is a debug build)
  *   void Stub_SetDownloadingExpansion(int)      default 0
  *   void Stub_SetVideoDuration(float seconds)   length of videos opened afterwards, default 2 s
+ *   void Stub_SetVideoSize(int w, int h)        frame size of videos opened afterwards, default 640x360
  *   int  Stub_AlertView_PressButton(int index)  presses a button of the open alert; 0 if none is open
  *   int  Stub_MailView_Close(int status)        closes the shown mail view (MailViewStatus number); 0 if none
  *   int  Stub_WebView_Close(void)               the user closes the web view on screen; 0 if none
@@ -278,14 +279,16 @@ void Shared_StoreManager_GetProduct(StoreProduct *out, const char *id) {
 /* ---- VideoTexture: plays in game time; Update returns VideoTextureState (Paused, Playing, Done).
  * loopMax is how many times the video plays through (default 1; 0 or less plays on endlessly). ---- */
 enum { VT_PAUSED, VT_PLAYING, VT_DONE };
-typedef struct { float duration, time; int state, loop_max, loops, texture_set; } Video;
+typedef struct { float duration, time; int state, loop_max, loops, texture_set, width, height; } Video;
 static float video_duration = 2.0f;
+static int video_width = 640, video_height = 360;
 
 void Stub_SetVideoDuration(float seconds) { video_duration = seconds; }
+void Stub_SetVideoSize(int w, int h) { video_width = w; video_height = h; }
 
 Video *Shared_VideoTexture_New(const char *video, const char *audio, int stream) {
     Video *v = calloc(1, sizeof *v);
-    v->duration = video_duration; v->loop_max = 1;
+    v->duration = video_duration; v->loop_max = 1; v->width = video_width; v->height = video_height;
     logf_("native: VideoTexture %s (audio %s%s)", or_empty(video), or_empty(audio), stream ? ", streamed" : "");
     return v;
 }
@@ -306,7 +309,7 @@ int Shared_VideoTexture_Update(Video *v, float elapsed) {
     if (v->duration <= 0) v->state = VT_DONE;
     return v->state;
 }
-void Shared_VideoTexture_GetSize(Video *v, int *w, int *h) { if (v) { *w = 640; *h = 360; } }
+void Shared_VideoTexture_GetSize(Video *v, int *w, int *h) { if (v) { *w = v->width; *h = v->height; } }
 void Shared_VideoTexture_SetVolume(Video *v, float volume) { (void)v; (void)volume; }
 void Shared_VideoTexture_SetIsMuted(Video *v, int muted) { (void)v; (void)muted; }
 /* Ready as soon as the player has a texture to write into. */

@@ -10,6 +10,7 @@ namespace Tests
 		[DllImport("shared")] public static extern void Stub_SetVersionName(string name);
 		[DllImport("shared")] public static extern void Stub_SetDownloadingExpansion(bool on);
 		[DllImport("shared")] public static extern void Stub_SetVideoDuration(float seconds);
+		[DllImport("shared")] public static extern void Stub_SetVideoSize(int width, int height);
 		[DllImport("shared")] public static extern bool Stub_AlertView_PressButton(int index);
 		[DllImport("shared")] public static extern bool Stub_MailView_Close(int status);
 		[DllImport("shared")] public static extern bool Stub_WebView_Close();
@@ -35,6 +36,7 @@ namespace Tests
 			DeviceNative.Stub_SetBundleId("com.example.game");
 			DeviceNative.Stub_SetDownloadingExpansion(false);
 			DeviceNative.Stub_SetVideoDuration(2f);
+			DeviceNative.Stub_SetVideoSize(640, 360);
 			DeviceNative.Stub_AlertView_PressButton(-1);
 			DeviceNative.Stub_MailView_Close(0);
 			DeviceNative.Stub_WebView_Close();

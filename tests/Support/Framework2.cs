@@ -166,7 +166,13 @@ namespace Tests
 			Host.RegisterPrefab("Cutscenes/First", () => {
 				GameObject first = new GameObject("First");
 				Host.SetField(first.AddComponent<Cutscene>(), "duration", 1f);
-				F.Add<DirectorGroup>(first, "Director");
+				GameObject shots = F.Add<ShotTrack>(F.Add<DirectorGroup>(first, "Director").gameObject, "Shots").gameObject;
+				CinemaShot wide = F.Add<CinemaShot>(shots, "Wide"), close = F.Add<CinemaShot>(shots, "Close");
+				wide.shotCamera = F.Add<Camera>(first, "WideCamera");
+				close.shotCamera = F.Add<Camera>(first, "CloseCamera");
+				Host.SetField(wide, "duration", 0.4f);
+				Host.SetField(close, "firetime", 0.4f);
+				Host.SetField(close, "duration", 0.6f);
 				TriggerCutsceneEvent half = F.Add<TriggerCutsceneEvent>(first, "Half");
 				Host.SetField(half, "firetime", 0.5f);
 				Host.SetField(half, "_eventName", "Half");

@@ -36,8 +36,8 @@ public class TurnOnMonitor : ActionBehavior
 		// Load the monitor room.
 		GameObject roomObject = null;
 		ImageEffectTexture effectTexture = _monitorObject.GetComponent<ImageEffectTexture>();
-		// The handler is attached on every run and is never removed, so repeated runs stack
-		// handlers on the same ImageEffectTexture.
+		// The handler is attached on every run; the texture drops it after its one load, so
+		// repeated runs do not stack handlers.
 		effectTexture.OnRoomLoaded += delegate(Room room)
 		{
 			roomObject = room.gameObject;

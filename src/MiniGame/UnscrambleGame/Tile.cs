@@ -222,7 +222,11 @@ namespace MiniGame.UnscrambleGame
 
         public void onTouchesCanceled(List<TouchData> touchDataList)
         {
+            moveToRestPosition();
+
             _isTouched = false;
+
+            updateTileColors(false);
         }
 
         public bool checkCollision(Vector2 position)

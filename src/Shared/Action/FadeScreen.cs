@@ -50,7 +50,11 @@ namespace Shared.Action
             {
                 guiTexture = gameObject.AddComponent<GUITexture>();
             }
-            guiTexture.texture = new Texture2D(1, 1);
+            // One texture serves every fade of this object.
+            if (guiTexture.texture == null)
+            {
+                guiTexture.texture = new Texture2D(1, 1);
+            }
             guiTexture.color = _startColor;
 
             return true;

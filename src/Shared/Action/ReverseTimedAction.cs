@@ -18,6 +18,9 @@ namespace Shared.Action
 
         private float _targetActionPercentDone;
 
+        // The duration as set, kept while a run shortens Duration.
+        private float _setDuration = -1.0f;
+
         #endregion
 
         #region Getters & Setters
@@ -52,6 +55,11 @@ namespace Shared.Action
                 {
                     Duration = timedAction.Duration;
                 }
+                else if (_setDuration >= 0.0f)
+                {
+                    Duration = _setDuration;
+                }
+                _setDuration = Duration;
 
                 if(timedAction.DidSucceed)
                 {
@@ -59,8 +67,8 @@ namespace Shared.Action
                 }
                 else if(timedAction.IsRunning)
                 { 
-                    // A running target is stopped mid-way and this duration shortened to match: 2
-                    // of 4 seconds elapsed gives 0.5, so an 8 second duration becomes 4.
+                    // A running target is stopped mid-way and this run's duration shortened to
+                    // match: 2 of 4 seconds elapsed gives 0.5, so an 8 second duration becomes 4.
                     if(timedAction.Duration != 0.0f)
                     {
                         _targetActionPercentDone = timedAction.ElapsedTime / timedAction.Duration;

@@ -117,7 +117,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool m_Playing = true, m_Paused;
-        public bool isPaused { get { return m_Paused; } }
+        public bool isPlaying { get { return m_Playing; } }
 
         public void Play(bool withChildren)
         {
