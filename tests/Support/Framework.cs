@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Tests
 {
 	/// <summary>
-	/// The framework's scene, room, UI, touch, text and storage jobs: levels holding a DefaultScene
+	/// Tests of the framework's scene, room, UI, touch, text and storage: levels holding a DefaultScene
 	/// (or a Room named after the level) as their scene files would; texts come from tests/Data/Framework.
 	/// </summary>
 	public abstract class FrameworkTest : GameTest

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class CutsceneTests : Framework2Test
+	public class CutsceneTests : SceneTest
 	{
 		[Fact]
 		public void CutsceneSequencePlaysItsCutscenesInTurnWithSubtitlesVoicesAndEventsThenLeavesCutsceneMode()
@@ -75,7 +75,7 @@ namespace Tests
 		}
 	}
 
-	public class DebugTests : Framework2Test
+	public class DebugTests : SceneTest
 	{
 		static void FiveFingers()
 		{
@@ -152,7 +152,7 @@ namespace Tests
 		}
 	}
 
-	public class PrefabTests : Framework2Test
+	public class PrefabTests : SceneTest
 	{
 		static GameObject Prop(string name, Vector3 position)
 		{

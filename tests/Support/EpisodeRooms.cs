@@ -13,15 +13,15 @@ namespace Tests
 	/// The episode's further rooms as their scene files would hold them (cutscene overlay, pause menu,
 	/// quit popup, settings, inventory and its tutorial, the end credits, the document game and its
 	/// header, the debug menu), on top of the episode scene of MainGameTest. Item content comes from
-	/// tests/Data/MainGame2.
+	/// tests/Data/Episode.
 	/// </summary>
 	public abstract class EpisodeTest : MainGameTest
 	{
-		public const string Cutscene = "Tests/MainGame2/Cutscene";
+		public const string Cutscene = "Tests/Episode/Cutscene";
 
 		protected EpisodeTest()
 		{
-			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "MainGame2"));
+			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "Episode"));
 			FlurryAnalytics.Events.Clear();
 			InventoryInstruction.ItemKey = null;
 			InventoryMenuUi.ForcedOpenItemKey = null;
@@ -130,7 +130,7 @@ namespace Tests
 			Host.RegisterLevel("MainMenu", () => new GameObject("MainMenuScene").AddComponent<DefaultScene>());
 			Host.RegisterLevel("InventoryMenu_Ui", BuildInventory);
 			Host.RegisterLevel("InventoryMenu_Tutorial", () => MainGameRooms.Room<TutorialUi>("InventoryMenu_Tutorial").transform.position = new Vector3(0f, 0f, -1f));
-			Host.RegisterPrefab("Tests/MainGame2/InventoryItem", () => {
+			Host.RegisterPrefab("Tests/Episode/InventoryItem", () => {
 				GameObject slot = new GameObject("Item");
 				slot.layer = LayerMask.NameToLayer("UI");
 				slot.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 0.2f);
@@ -216,7 +216,7 @@ namespace Tests
 			Host.SetField(ui, "_chroniclesButton", new UiItem(chronicles.GetComponent<tk2dUIItem>()));
 			Host.SetField(ui, "_familyTreeButton", Button(go, "FamilyTree", 5f, 2.8f));
 			Host.SetField(ui, "_itemContainer", Child(go, "Items", 0f, -0.3f));
-			Host.SetField(ui, "_itemPrefab", Resources.Load<GameObject>("Tests/MainGame2/InventoryItem"));
+			Host.SetField(ui, "_itemPrefab", Resources.Load<GameObject>("Tests/Episode/InventoryItem"));
 			GameObject instruction = Child(go, "Instruction", 0f, -2.9f);
 			var instructionUi = instruction.AddComponent<InventoryInstruction>();
 			Host.SetField(instructionUi, "_textMesh", Text(instruction, "Text"));

@@ -9,17 +9,17 @@ using Shared.Action;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using F = Tests.Framework2Test;
+using F = Tests.SceneTest;
 
 namespace Tests
 {
-	/// <summary>The framework's sound, pause, action, cutscene, debug and prefab jobs: scenes built as their files
-	/// would hold them; dialogue lines and voices come from tests/Data/Framework2.</summary>
-	public abstract class Framework2Test : GameTest
+	/// <summary>Tests of the framework's sound, pause, action, cutscene, debug and prefab: scenes built as their files
+	/// would hold them; dialogue lines and voices come from tests/Data/Scenes.</summary>
+	public abstract class SceneTest : GameTest
 	{
-		protected Framework2Test()
+		protected SceneTest()
 		{
-			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "Framework2"));
+			Host.AddResourceFolder(Path.Combine(Host.DataPath, "..", "tests", "Data", "Scenes"));
 		}
 
 		public override void Dispose()
@@ -40,7 +40,7 @@ namespace Tests
 		protected static UiManager Ui { get { return SingletonBehavior<UiManager>.Instance; } }
 
 		/// <summary>Registers the level (a scene object carrying T and what build adds), loads it and runs a frame.</summary>
-		public static T LoadScene<T>(Action<GameObject> build = null, string level = "Framework2") where T : Scene
+		public static T LoadScene<T>(Action<GameObject> build = null, string level = "Scene") where T : Scene
 		{
 			T scene = null;
 			Host.RegisterLevel(level, () => {
@@ -52,7 +52,7 @@ namespace Tests
 			return scene;
 		}
 
-		protected static Scene LoadScene(Action<GameObject> build = null, string level = "Framework2")
+		protected static Scene LoadScene(Action<GameObject> build = null, string level = "Scene")
 		{
 			return LoadScene<DefaultScene>(build, level);
 		}

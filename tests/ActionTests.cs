@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class ActionTests : Framework2Test
+	public class ActionTests : SceneTest
 	{
 		[Fact]
 		public void ActionTreeBuiltInCodeRunsItsSequenceAndParallelTweensToTheirEndsThenGoesToThePool()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class SoundTests : Framework2Test
+	public class SoundTests : SceneTest
 	{
 		[Fact]
 		public void SoundPlaysByTypeAndNameItsMuteIsSavedAndAPushedGroupPausesTheOnesBelow()
@@ -82,7 +82,7 @@ namespace Tests
 		}
 	}
 
-	public class PauseTests : Framework2Test
+	public class PauseTests : SceneTest
 	{
 		[Fact]
 		public void PausingASceneStopsItsObjectsAndActionRootsAndResumingBringsThemBack()
