@@ -146,8 +146,8 @@ namespace EpisodeSelectMenu
             _deltaContainer.addDelta(gameObject.GetDeltaWorldPosition(touchDataList[0], tk2dCamera.Instance.GetComponent<Camera>()).x);
             
             float dist = touchDataList[0].getStartingPosition().x-touchDataList[0].getCurrentPosition().x;
-            // After more than 0.2 units of horizontal drag, presses on the cards are cancelled so
-            // the swipe does not also click a card.
+            // After more than 0.2 screen pixels of horizontal drag, presses on the cards are
+            // cancelled so the swipe does not also click a card.
             if(Mathf.Abs(dist) > 0.2f) 
             {
                 foreach(Episode episode in _episodes) {
@@ -184,10 +184,10 @@ namespace EpisodeSelectMenu
             updateCurrentEpisode();
             
             float multiplier = 5;
-            float sum = _deltaContainer.getAverageDelta();
+            float averageDelta = _deltaContainer.getAverageDelta();
             // Fast swipes skip episodes: an average delta of -0.4 gives 2 jumps forward; the sign
             // is flipped because dragging left advances.
-            int jumps = (int)(-sum * multiplier);
+            int jumps = (int)(-averageDelta * multiplier);
             
             // The target index is clamped to the existing cards.
             int newIndex = Mathf.Clamp(_currentEpisode.EpisodeNumber - 1 + jumps, 0, _episodes.Count-1);
@@ -225,17 +225,17 @@ namespace EpisodeSelectMenu
         private void updateCurrentEpisode()
         {
             // The current episode is the card horizontally nearest to this object.
-            float minimixDist = float.MaxValue;
+            float minimumDist = float.MaxValue;
             int minIndex = 0;
             for(int i = 0; i < _episodes.Count; i++) 
             {
                 Episode child = _episodes[i];
                 float dist = Mathf.Abs(transform.position.x - child.transform.position.x);
                 
-                if(dist < minimixDist)
+                if(dist < minimumDist)
                 {
                     minIndex = i;
-                    minimixDist = dist;
+                    minimumDist = dist;
                 }
             }
             

@@ -59,7 +59,7 @@ namespace InventoryMenu
 		{
 			if (isEnabled)
 			{
-				showInformaiton();
+				showInformation();
 			}
 			else
 			{
@@ -98,7 +98,7 @@ namespace InventoryMenu
 			DefaultUiScene.OnUiRoomLoaded(room);
 		}
 
-		private void showInformaiton()
+		private void showInformation()
 		{
 			// Three rows of six slots, which matches the 18 keys in GetOrderedInformation.
 			initItems(3, 6, Vector3.zero);

@@ -21,7 +21,7 @@ namespace TitleScreen
             Shared.Debug.Assert(_backgroundSprite != null, string.Empty);
             Shared.Debug.Assert(_exitAction != null, string.Empty);
 
-            // Round dimensions to the nearest 256x256 image
+            // Round the height up to a whole number of 256-pixel images
             const float imageSize = 256f;
             // E.g. a height of 600 gives Ceil(600/256)=3, so the height becomes 768.
             var imageMultiple = Mathf.Ceil(_backgroundSprite.dimensions.y / imageSize);
