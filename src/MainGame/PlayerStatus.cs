@@ -244,7 +244,7 @@ namespace MainGame
         }
 
         /// <summary>
-        /// Saves chronicles that are collected to PlayerStatus.
+        /// Saves the collected chronicles to global storage.
         /// </summary>
         public void saveChronicles()
         {

@@ -118,7 +118,7 @@ namespace Monitor
             // The tk2dCamera is enabled one frame later, after the setup above.
             SequenceGroup sequenceGroup = ActionGroup.Create<SequenceGroup>(gameObject, true);
 
-            Action.WaitForNextFrame waitForNextFrame = sequenceGroup.addAction<Action.WaitForNextFrame>();
+            sequenceGroup.addAction<Action.WaitForNextFrame>();
 
             Action.TriggerEvent triggerEvent = sequenceGroup.addAction<Action.TriggerEvent>();
             triggerEvent.Event += delegate ()

@@ -28,7 +28,7 @@ public class TurnOffMonitor : ActionBehavior
 			yield return null;
 		}
 		
-		// Destroy the existing montior object.
+		// Destroy the monitor object's children.
 		_monitorObject.DestroyChildren();
 		
 		endAction();

@@ -53,7 +53,7 @@ public class TurnOnMonitor : ActionBehavior
 			yield return null;
 		}
 		
-		// Destroy the existing montior object.
+		// Destroy the monitor object's children.
 		_monitorObject.DestroyChildren();
 		
 		// Reset the monitor state.
