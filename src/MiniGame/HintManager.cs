@@ -41,8 +41,8 @@ namespace MiniGame
 
 			// The elapsed time since the last use is clamped to 0-1 over 30 s; it is 1 whenever 30
 			// s or more have passed.
-			float hintCount = (float)(DateTime.UtcNow - _hintTime).TotalSeconds;
-			return UnityEngine.Mathf.Clamp01(hintCount / hintCooldown);
+			float elapsedSeconds = (float)(DateTime.UtcNow - _hintTime).TotalSeconds;
+			return UnityEngine.Mathf.Clamp01(elapsedSeconds / hintCooldown);
 		}
 	}
 }

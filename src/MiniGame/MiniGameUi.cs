@@ -134,7 +134,7 @@ namespace MiniGame
             item.InternalSetIsChildOfAnotherUIItem(true);
 
             UiItem uiItem = new UiItem(item);
-            UiItemHandler itemHandler = answerObject.AddComponent<UiItemHandler>();
+            answerObject.AddComponent<UiItemHandler>();
             initUiItem(uiItem);
             uiItem.OnClickEvent += onClickAnswerButton;
 

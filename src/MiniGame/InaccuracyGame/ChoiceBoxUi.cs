@@ -25,7 +25,7 @@ namespace MiniGame.InaccuracyGame
 		/// <summary>
 		/// Sets the width of the choice box.
 		/// </summary>
-		/// <param name="width">The width in world units.</param>
+		/// <param name="width">The width in pixels.</param>
 		public void setWidth(float width)
 		{
 			// Only the width changes; the height stays fixed. The same difference is added to all

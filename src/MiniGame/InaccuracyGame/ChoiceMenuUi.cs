@@ -83,14 +83,14 @@ namespace MiniGame.InaccuracyGame
             // Add a margin to the width so the longest answer does not touch the sides of the box.
             longestChoiceWidth += 0.5f;
 
-            // _choiceBox.setWidth() requires pixels/meter not meters.
+            // _choiceBox.setWidth() requires pixels, not meters.
             _choiceBox.setWidth(tk2dCamera.Instance.CameraSettings.orthographicPixelsPerMeter * longestChoiceWidth);
         }
 
         #region Private Methods
 
         /// <summary>
-		/// Creates the choice objects recursively.
+		/// Creates the choice objects in a loop.
 		/// </summary>
 		/// <returns>Returns the last object in the list.</returns>
 		/// <param name="direction">Positive or negative one depending on whether the cycle should go up or down.</param>
@@ -340,8 +340,8 @@ namespace MiniGame.InaccuracyGame
 
 		public bool checkCollision(UnityEngine.Vector2 position)
 		{
-			Vector3 screenPoint = gameObject.ConvertScreenPointToWorld(position, tk2dCamera.Instance.GetComponent<Camera>());
-			return GetComponent<Collider>().bounds.Contains(screenPoint);
+			Vector3 worldPoint = gameObject.ConvertScreenPointToWorld(position, tk2dCamera.Instance.GetComponent<Camera>());
+			return GetComponent<Collider>().bounds.Contains(worldPoint);
 		}
 
 		public int getTouchPriority()

@@ -22,7 +22,7 @@ namespace MiniGame.RedactionGame
         private const string _underlineTextStartTag = "<#00000000><u>";
         private const string _underlineTextEndTag = "</u>.</color>";
         private const string _underlineCharacter = "W";
-        private const string _underlineText = "<#00000000><u>" + _underlineCharacter + "</u>.</color>";
+        private const string _underlineText = _underlineTextStartTag + _underlineCharacter + _underlineTextEndTag;
         
         [SerializeField]
         private UiItem _closeInputButton;
