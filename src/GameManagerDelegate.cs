@@ -15,8 +15,8 @@ public class GameManagerDelegate : Shared.GameManagerDelegate
         handleKeyboardInput();
         
         // The locale must be registered as supported before it is selected.
-        Singleton<TextManager>.Instance.addSupportedLocales("en");
-        Singleton<TextManager>.Instance.setLocale("en");
+        Singleton<TextManager>.Instance.addSupportedLocales(TextManager.EnglishLocale);
+        Singleton<TextManager>.Instance.setLocale(TextManager.EnglishLocale);
         
         initAnalytics();
         

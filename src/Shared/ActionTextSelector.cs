@@ -18,9 +18,7 @@ namespace Shared
 
         public string getText()
         {
-            string text = Singleton<TextManager>.Instance.getText(_textKey);
-
-            return text;
+            return Singleton<TextManager>.Instance.getText(_textKey);
         }
     }
 }

@@ -43,10 +43,10 @@ namespace Shared
 
 			// Optional game-specific hooks come from a GameManagerDelegate on the AppObject;
 			// without one, defaults apply.
-			GameManagerDelegate gameManager = SingletonBehavior<AppObject>.Instance.GetComponent<GameManagerDelegate>();
-			if (gameManager != null)
+			GameManagerDelegate gameManagerDelegate = SingletonBehavior<AppObject>.Instance.GetComponent<GameManagerDelegate>();
+			if (gameManagerDelegate != null)
 			{
-				gameManager.onInit();
+				gameManagerDelegate.onInit();
 			}
 
 			initTouchDisplay();
@@ -67,10 +67,10 @@ namespace Shared
 		{
 			string loadingSceneName = null;
 
-			GameManagerDelegate gameManager = SingletonBehavior<AppObject>.Instance.GetComponent<GameManagerDelegate>();
-			if (gameManager != null)
+			GameManagerDelegate gameManagerDelegate = SingletonBehavior<AppObject>.Instance.GetComponent<GameManagerDelegate>();
+			if (gameManagerDelegate != null)
 			{
-				loadingSceneName = gameManager.getLoadingSceneName();
+				loadingSceneName = gameManagerDelegate.getLoadingSceneName();
 			}
 
 			return loadingSceneName;

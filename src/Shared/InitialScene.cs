@@ -14,13 +14,13 @@ namespace Shared
 			{
 				// True when the room queue is empty; read before base.Awake, which loads any
 				// queued rooms.
-				bool hasQueuedRooms = SingletonBehavior<RoomManager>.Instance.getQueuedRoomCount() == 0;
+				bool shouldLoadUi = SingletonBehavior<RoomManager>.Instance.getQueuedRoomCount() == 0;
 			
 				base.Awake();
 
 				// Only with nothing queued is the UI room requested here, so a queued set is not
 				// given a second UI room.
-				if (hasQueuedRooms)
+				if (shouldLoadUi)
 				{
 					SingletonBehavior<RoomManager>.Instance.loadRoom(new RoomLoadData(Application.loadedLevelName, "Ui",
 	                                                      DefaultUiScene.OnUiRoomLoaded));

@@ -110,7 +110,7 @@ namespace Shared
         {
             bool didSucceed = true;
 
-            // Only loop the first time if we start in reverse order
+            // Skip the first loop if we start in reverse order
             int direction = Direction;
             // A first loop started in reverse has nothing to undo, so it goes straight to the
             // waiting step.
@@ -200,7 +200,7 @@ namespace Shared
                         _didDirectionChange = false;
                     } // End backward update
                 } // End loop per action
-            } // End if direction > 0 || loop first time
+            } // End if direction > 0 || not the first loop
 
             // Pause until the ping-pong is finished
             if (_isContinuous)

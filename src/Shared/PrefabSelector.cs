@@ -117,7 +117,7 @@ namespace Shared {
                 // disable mesh rendering
                 box.GetComponent<Renderer>().enabled = false;
 
-                // Two anchors at opposite corners of the box, bottom and top, half a unit inward
+                // Two anchors at opposite corners of the box, bottom and top, halfway to the centre
                 // on the horizontal axes.
                 Vector3[] anchorPoints = { new Vector3(-0.25f, -0.5f, -0.25f), new Vector3(0.25f, 0.5f, 0.25f) };
                 for (int index = 0; index < anchorPoints.Length; ++index) {
@@ -151,12 +151,12 @@ namespace Shared {
         }
 
         public void onPrefabChanged() {
-            bool didChangedPrefab = true;
+            bool didChangePrefab = true;
 
             // delete children
             gameObject.DestroyChildren(false);
 
-            if (didChangedPrefab) {
+            if (didChangePrefab) {
                 string prefabPath = getPrefabPath();
                 if (prefabPath != null) {
                     loadPrefab(prefabPath);

@@ -75,7 +75,7 @@ namespace Shared {
         private List<RoomLoadData> _roomLoadDataList;
 
         private void OnLevelWasLoaded() {
-            SingletonBehavior<SceneLoader>.Instance.OnSceneWillLoad += onSceneWillLoaded;
+            SingletonBehavior<SceneLoader>.Instance.OnSceneWillLoad += onSceneWillLoad;
         }
 
 
@@ -87,7 +87,7 @@ namespace Shared {
         /// Pending loads are discarded when another scene begins loading, so their callbacks never
         /// fire.
         /// </summary>
-        private void onSceneWillLoaded() {
+        private void onSceneWillLoad() {
             _roomLoadDataList.Clear();
         }
 
@@ -97,7 +97,7 @@ namespace Shared {
             _queuedRooms = new List<string>();
             _roomLoadDataList = new List<RoomLoadData>();
 
-            SingletonBehavior<SceneLoader>.Instance.OnSceneWillLoad += onSceneWillLoaded;
+            SingletonBehavior<SceneLoader>.Instance.OnSceneWillLoad += onSceneWillLoad;
         }
 
         public int getQueuedRoomCount() {

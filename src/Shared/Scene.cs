@@ -11,7 +11,7 @@ namespace Shared
 	{
         [DllImport ("shared", EntryPoint="Shared_Debug_SetLogFunction")]
         private static extern void Shared_Debug_SetLogFunction(DebugLogDelegate callback);
-        private delegate void DebugLogDelegate( string messsage );
+        private delegate void DebugLogDelegate( string message );
         /// <summary>
         /// Held for the app's life, since native code keeps calling it.
         /// </summary>
@@ -139,10 +139,10 @@ namespace Shared
 			{
 				// The path is relative to the scene prefab root; returns null when no root is set
 				// or nothing matches.
-				Transform temp = _scenePrefabs.transform.Find(path);
-				if(temp != null)
+				Transform prefabTransform = _scenePrefabs.transform.Find(path);
+				if(prefabTransform != null)
 				{
-					result = temp.gameObject;
+					result = prefabTransform.gameObject;
 				}
 			}
 

@@ -60,13 +60,13 @@ namespace Shared
 		}
 
 		/// <summary>
-		/// Projects the screen point at this object's depth along the camera's forward axis, so the
+		/// Projects the screen point at this object's offset along the camera's forward axis, so the
 		/// hit test works with perspective cameras too.
 		/// </summary>
 		public Vector3 convertScreenPointToWorld(Vector2 screenPosition, Camera camera)
 		{
-			var depth = transform.position - camera.transform.position;
-			var zDistance = Vector3.Dot(depth, camera.transform.forward);
+			var offset = transform.position - camera.transform.position;
+			var zDistance = Vector3.Dot(offset, camera.transform.forward);
 			var screenPoint = new Vector3(screenPosition.x, screenPosition.y, zDistance);
 			var worldPosition = camera.ScreenToWorldPoint(screenPoint);
 

@@ -43,9 +43,8 @@ namespace Shared
 
                     if (nextAction != null)
                     {
-                        // The recursive call only hands back the same action, because a freshly
-                        // found child is not yet done; a child that reports done already is
-                        // returned too and handled by the caller.
+                        // The recursive call hands back the same action while it is not done; a
+                        // child that reports done already is passed over for the next one.
                         nextAction = getNextAction(nextAction);
                     }
                 }

@@ -74,7 +74,7 @@ namespace Shared
 		/// </summary>
 		public void destroy()
 		{
-			// cache soundGroup and null out _soundGroup to prevent recursion
+			// cache soundGroup and null out SoundGroup to prevent recursion
 			if (SoundGroup != null)
 			{
 				SoundGroup soundGroup = SoundGroup;

@@ -87,7 +87,7 @@ namespace Shared
 				bool canPlay = true;
 				// When duplicates are not allowed, a new sound with a clip already playing in this
 				// type is destroyed.
-				if (!soundType.AllowConcurrentDupiclates)
+				if (!soundType.AllowConcurrentDuplicates)
 				{
 					AudioClip clip = sound.GetComponent<AudioSource>().clip;
 

@@ -118,7 +118,7 @@ namespace Shared
 			}
 		}
 
-		public bool AllowConcurrentDupiclates
+		public bool AllowConcurrentDuplicates
 		{
 			get
 			{

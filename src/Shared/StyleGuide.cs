@@ -21,10 +21,10 @@ namespace Shared
 		private static float _staticVariable;
 
 		// Properties
-		public int SingleLinePropery
+		public int SingleLineProperty
 		{ get; set; }
 
-		public int MultiLineProeprty
+		public int MultiLineProperty
 		{
 			get { return _property; }
 			set { _property = value; }

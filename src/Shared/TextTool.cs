@@ -15,9 +15,9 @@ namespace Shared
 
 			if (textMesh != null)
 			{
-				var characterCounter = textMesh.characterInfo.Length;
+				var characterCount = textMesh.characterInfo.Length;
 
-				for (int i = 0; i < characterCounter; i++)
+				for (int i = 0; i < characterCount; i++)
 				{
 					var characterInfo = textMesh.characterInfo[i];
 
@@ -44,12 +44,12 @@ namespace Shared
 			{
 				// Lays out two bare newlines and measures the vertical distance between their
 				// baselines, which is one line advance for this mesh's font settings.
-				var linksTextInfo = textMesh.GetTextInfo("\n\n");
-				var linkTextInfoCharacters = linksTextInfo.characterInfo;
-				var linkTextInfoCharacter1 = linkTextInfoCharacters[0];
-				var linkTextInfoCharacter2 = linkTextInfoCharacters[1];
+				var textInfo = textMesh.GetTextInfo("\n\n");
+				var characters = textInfo.characterInfo;
+				var firstCharacter = characters[0];
+				var secondCharacter = characters[1];
 
-				lineSpacing = linkTextInfoCharacter1.bottomLeft.y - linkTextInfoCharacter2.bottomLeft.y;
+				lineSpacing = firstCharacter.bottomLeft.y - secondCharacter.bottomLeft.y;
 			}
 
 			return lineSpacing;

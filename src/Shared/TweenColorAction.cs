@@ -43,32 +43,32 @@ namespace Shared
             // A null current colour means there is no target, and begin fails.
             if (currentColor != null)
             {
-                Color c = currentColor.Value;
-                Color d = _color;
+                Color startColor = currentColor.Value;
+                Color endColor = _color;
 
                 // Unselected channels get the start value as their end value, so they stay still
                 // while the rest ease.
                 if (_colorComponents != TweenColorComponent.All)
                 {
                     if ((_colorComponents & TweenColorComponent.Red) == 0)
-                        d.r = c.r;
+                        endColor.r = startColor.r;
 
                     if ((_colorComponents & TweenColorComponent.Green) == 0)
-                        d.g = c.g;
+                        endColor.g = startColor.g;
 
                     if ((_colorComponents & TweenColorComponent.Blue) == 0)
-                        d.b = c.b;
+                        endColor.b = startColor.b;
 
                     if ((_colorComponents & TweenColorComponent.Alpha) == 0)
-                        d.a = c.a;
+                        endColor.a = startColor.a;
                 }
 
                 // Four channels in r, g, b, a order, matching Color's indexer.
                 _easer = new VectorEaser(Duration, _easeType, 4);
-                _easer.addValue(c[0], d[0]);
-                _easer.addValue(c[1], d[1]);
-                _easer.addValue(c[2], d[2]);
-                _easer.addValue(c[3], d[3]);
+                _easer.addValue(startColor[0], endColor[0]);
+                _easer.addValue(startColor[1], endColor[1]);
+                _easer.addValue(startColor[2], endColor[2]);
+                _easer.addValue(startColor[3], endColor[3]);
                 didSucceed = true;
             }
 

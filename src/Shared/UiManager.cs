@@ -217,11 +217,11 @@ namespace Shared
             }
 
             // Parent the new object to the ui content.
-            var tx = new TransformWrapper(uiObject.transform);
+            var transformWrapper = new TransformWrapper(uiObject.transform);
             // The transform is saved before the parent changes and restored after it.
-            tx.saveTransform();
+            transformWrapper.saveTransform();
             uiObject.transform.parent = Scene.Current().getRootUi().transform;
-            tx.loadTransform(false, true, true, true);
+            transformWrapper.loadTransform(false, true, true, true);
 
             // Add the new object to the top of the stack.
             _objectStack.Add(new UiObjectPushInfo(uiObject, transition));

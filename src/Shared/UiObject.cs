@@ -84,10 +84,10 @@ namespace Shared
             // Set the top object anchor camera.
             tk2dCameraAnchor[] anchors = base.gameObject.GetComponentsInChildren<tk2dCameraAnchor>(true);
             // Anchors are pointed at the tk2dCamera instance when the object starts.
-            var nguiCamera = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>();
+            var unityCamera = tk2dCamera.Instance.GetComponent<UnityEngine.Camera>();
             for (int i = 0; i < anchors.Length; ++i)
             {
-                anchors[i].AnchorCamera = nguiCamera;
+                anchors[i].AnchorCamera = unityCamera;
             }
         }
 

@@ -47,11 +47,11 @@ namespace Shared
 					var uiObject = objectStack[i].UiObject;
 					uiObject.transform.position += translation;
 
-					var fixedActors = uiObject.GetComponentsInChildren<UiFixedObject>(true);
+					var fixedObjects = uiObject.GetComponentsInChildren<UiFixedObject>(true);
 
-					foreach (UiFixedObject fixedActor in fixedActors)
+					foreach (UiFixedObject fixedObject in fixedObjects)
 					{
-						fixedActor.transform.position -= translation;
+						fixedObject.transform.position -= translation;
 					}
 				}
 			}

@@ -163,7 +163,7 @@ namespace Shared {
 	                // keep the same values on both sides.
 	                _state = (VideoTextureState)Shared_VideoTexture_Update(_videoTextureHandle, Time.deltaTime);
                     // OnVideoComplete fires once, because a Done state stops further native
-                    // updates until play is called again.
+                    // updates until a new path is set.
                     if (_state == VideoTextureState.Done) {
 	                    if (OnVideoComplete != null) {
 		                    OnVideoComplete(this);

@@ -48,7 +48,7 @@ namespace Shared.Action
                 if (_useFaceColor)
                     color = (Color)textMesh.faceColor;
                 else
-                    color = (Color)textMesh.color;
+                    color = textMesh.color;
             }
 
             return color;

@@ -41,24 +41,24 @@ namespace Shared.CameraExtensions
 		/// <summary>
 		/// Returns the shortest hit distance among five linecasts from the first point to the four
 		/// near-plane corners around the second point and to the second point itself, or -1 if none
-		/// hit. The default mask of -5 clears only bit 2, so layer 2 is skipped.
+		/// hit. The default mask, Physics.DefaultRaycastLayers, skips layer 2.
 		/// </summary>
-		public static float CheckCameraPoints(this Camera camera, Vector3 fromm, Vector3 too, bool debugDraw=false, int layerMask=-5)
+		public static float CheckCameraPoints(this Camera camera, Vector3 from, Vector3 to, bool debugDraw=false, int layerMask=Physics.DefaultRaycastLayers)
 		{
 	      	float actualDist = -1f;
 			RaycastHit hit;
 			// The near-plane corners are built around the destination point, so the rays fan out
 			// to cover the camera's near view rather than a single line.
-			ClipPlanePoints points = ClipPlaneAtNear(camera, too);
+			ClipPlanePoints points = ClipPlaneAtNear(camera, to);
 			Vector3 targetPosition = Vector3.zero;
-			// cast three rays from the target to the camera
-			if (Physics.Linecast(fromm, points.UpperLeft, out hit, layerMask))
+			// cast five rays from the target to the camera
+			if (Physics.Linecast(from, points.UpperLeft, out hit, layerMask))
 			{
 				actualDist = hit.distance;
 				targetPosition = points.UpperLeft;
 			}
 
-			if (Physics.Linecast(fromm, points.LowerLeft, out hit, layerMask))
+			if (Physics.Linecast(from, points.LowerLeft, out hit, layerMask))
 			{
 				// -1 marks that nothing has hit yet, so the first hit is always taken and later
 				// ones only when closer.
@@ -69,7 +69,7 @@ namespace Shared.CameraExtensions
 				}
 			}
 
-			if (Physics.Linecast(fromm, points.UpperRight, out hit, layerMask))
+			if (Physics.Linecast(from, points.UpperRight, out hit, layerMask))
 			{
 				if (hit.distance < actualDist || actualDist == -1f)
 				{
@@ -78,7 +78,7 @@ namespace Shared.CameraExtensions
 				}
 			}
 
-			if (Physics.Linecast(fromm, points.LowerRight, out hit, layerMask))
+			if (Physics.Linecast(from, points.LowerRight, out hit, layerMask))
 			{
 				if (hit.distance < actualDist || actualDist == -1f)
 				{
@@ -87,39 +87,39 @@ namespace Shared.CameraExtensions
 				}
 			}
 
-			if (Physics.Linecast(fromm, too, out hit, layerMask))
+			if (Physics.Linecast(from, to, out hit, layerMask))
 			{
 				if (hit.distance < actualDist || actualDist == -1f)
 				{
 					actualDist = hit.distance;
-					targetPosition = too;
+					targetPosition = to;
 				}
 			}
 			
 			if (debugDraw && Application.isEditor)
 			{
-				UnityEngine.Debug.DrawLine(fromm, points.UpperLeft, (actualDist != -1f && points.UpperLeft == targetPosition) ? Color.red : Color.cyan);
-				UnityEngine.Debug.DrawLine(fromm, points.LowerLeft, (actualDist != -1f && points.LowerLeft == targetPosition) ? Color.red : Color.cyan);
-				UnityEngine.Debug.DrawLine(fromm, points.UpperRight, (actualDist != -1f && points.UpperRight == targetPosition) ? Color.red : Color.cyan);
-				UnityEngine.Debug.DrawLine(fromm, points.LowerRight, (actualDist != -1f && points.LowerRight == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(from, points.UpperLeft, (actualDist != -1f && points.UpperLeft == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(from, points.LowerLeft, (actualDist != -1f && points.LowerLeft == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(from, points.UpperRight, (actualDist != -1f && points.UpperRight == targetPosition) ? Color.red : Color.cyan);
+				UnityEngine.Debug.DrawLine(from, points.LowerRight, (actualDist != -1f && points.LowerRight == targetPosition) ? Color.red : Color.cyan);
 				UnityEngine.Debug.DrawLine(points.UpperLeft, points.LowerLeft, Color.cyan);
 				UnityEngine.Debug.DrawLine(points.LowerLeft, points.LowerRight, Color.cyan);
 				UnityEngine.Debug.DrawLine(points.LowerRight, points.UpperRight, Color.cyan);
 				UnityEngine.Debug.DrawLine(points.UpperRight, points.UpperLeft, Color.cyan);
-				var direction = (too - fromm);
+				var direction = (to - from);
 				var color = Color.cyan;
 				if (actualDist != -1f)
 				{
-					if (targetPosition == too)
+					if (targetPosition == to)
 						color = Color.red;
 					// Shortens the drawn line to the hit distance so the part beyond the nearest
 					// obstacle is drawn separately in blue.
 					direction = direction.normalized * actualDist;
-					UnityEngine.Debug.DrawLine(fromm + direction, too, Color.blue);
+					UnityEngine.Debug.DrawLine(from + direction, to, Color.blue);
 				}
 				
-				direction = fromm + direction;
-				UnityEngine.Debug.DrawLine(fromm, direction, color);
+				direction = from + direction;
+				UnityEngine.Debug.DrawLine(from, direction, color);
 			}
 
 

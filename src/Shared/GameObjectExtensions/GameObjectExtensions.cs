@@ -118,8 +118,7 @@ namespace Shared.GameObjectExtensions
 			var planes = GeometryUtility.CalculateFrustumPlanes(camera);
 			// The bounds are an axis-aligned box, so this can report visible when only the corners
 			// of the box fall inside the frustum.
-			var result = GeometryUtility.TestPlanesAABB(planes, gameObject.GetBounds(isRecursive, holderFlags));
-			return result;
+			return GeometryUtility.TestPlanesAABB(planes, gameObject.GetBounds(isRecursive, holderFlags));
 		}
 
 		private static T[] GetComponents<T>(this GameObject gameObject, bool isRecursive, bool includeInactive=false) where T: Component
@@ -237,9 +236,9 @@ namespace Shared.GameObjectExtensions
 		{
 			// Viewport (0,0) is the bottom-left and (1,1) the top-right, so subtracting gives the
 			// visible width and height at the object's depth; z is dropped.
-			var topRight = gameObject.ConvertViewportPointToWorld(new Vector2(0.0f, 0.0f), camera);
-			var bottomLeft = gameObject.ConvertViewportPointToWorld(new Vector2(1.0f, 1.0f), camera);
-			Vector3 size = bottomLeft - topRight;
+			var bottomLeft = gameObject.ConvertViewportPointToWorld(new Vector2(0.0f, 0.0f), camera);
+			var topRight = gameObject.ConvertViewportPointToWorld(new Vector2(1.0f, 1.0f), camera);
+			Vector3 size = topRight - bottomLeft;
 			size.z = 0.0f;
 			return size;
 		}
@@ -250,8 +249,8 @@ namespace Shared.GameObjectExtensions
 			Debug.Assert(collider != null, "Game object does not have collider: " + gameObject.name);
 			
 			var worldToLocalMatrix = gameObject.transform.worldToLocalMatrix;
-			// Multiplying a Vector3 by a Matrix4x4 treats it as a point, so the translation is
-			// applied to the size as well.
+			// Multiplying a Vector3 by a Matrix4x4 goes through a Vector4 with w = 0, so it is treated
+			// as a direction: the translation is not applied.
 			var size = (Vector3)(worldToLocalMatrix * bounds.size);
 			var center = (Vector3)(worldToLocalMatrix * bounds.center);
 			var position = gameObject.transform.localPosition;
