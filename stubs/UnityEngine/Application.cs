@@ -40,7 +40,7 @@ namespace UnityEngine
                 return null;
             }
             var load = new Load { index = index, additive = additive };
-            if (async) load.op = new AsyncOperation { isDone = false, progress = 0f };
+            if (async) load.op = new AsyncOperation { isDone = false };
             pending.Add(load);
             return load.op;
         }
@@ -66,7 +66,7 @@ namespace UnityEngine
                 }
                 Engine.BuildDeferred(levels[load.index].Value);
                 if (!load.additive) Engine.Broadcast("OnLevelWasLoaded", false, load.index);
-                if (load.op != null) { load.op.progress = 1f; load.op.isDone = true; }
+                if (load.op != null) load.op.isDone = true;
             }
         }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get; internal set; } = 1f;
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -61,7 +60,6 @@ namespace UnityEngine
             {
                 var t = hostTouches[i];
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 hostTouches[i] = t;
             }
         }
@@ -70,8 +68,7 @@ namespace UnityEngine
         internal static void SetTouch(Vector2 point, TouchPhase phase, int fingerId)
         {
             int i = hostTouches.FindIndex(t => t.fingerId == fingerId);
-            var delta = i >= 0 ? point - hostTouches[i].position : Vector2.zero;
-            var touch = new Touch { fingerId = fingerId, position = point, deltaPosition = delta, phase = phase };
+            var touch = new Touch { fingerId = fingerId, position = point, phase = phase };
             if (i >= 0) hostTouches[i] = touch; else hostTouches.Add(touch);
         }
 

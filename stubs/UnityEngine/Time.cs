@@ -1,4 +1,4 @@
-// Stand-in for Unity's Time and Screen: values the host feeds (frame time, screen size).
+// Stand-in for Unity's Time and Screen: the frame time the host feeds, and a fixed screen size (1136 x 640).
 namespace UnityEngine
 {
     public static class Time
@@ -27,8 +27,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1136;
-        public static int height { get; internal set; } = 640;
+        public static int width { get; } = 1136;
+        public static int height { get; } = 640;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }

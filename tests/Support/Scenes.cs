@@ -9,7 +9,6 @@ using Shared.Action;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using F = Tests.SceneTest;
 
 namespace Tests
 {
@@ -166,63 +165,63 @@ namespace Tests
 			Host.RegisterPrefab("Cutscenes/First", () => {
 				GameObject first = new GameObject("First");
 				Host.SetField(first.AddComponent<Cutscene>(), "duration", 1f);
-				GameObject shots = F.Add<ShotTrack>(F.Add<DirectorGroup>(first, "Director").gameObject, "Shots").gameObject;
-				CinemaShot wide = F.Add<CinemaShot>(shots, "Wide"), close = F.Add<CinemaShot>(shots, "Close");
-				wide.shotCamera = F.Add<Camera>(first, "WideCamera");
-				close.shotCamera = F.Add<Camera>(first, "CloseCamera");
+				GameObject shots = SceneTest.Add<ShotTrack>(SceneTest.Add<DirectorGroup>(first, "Director").gameObject, "Shots").gameObject;
+				CinemaShot wide = SceneTest.Add<CinemaShot>(shots, "Wide"), close = SceneTest.Add<CinemaShot>(shots, "Close");
+				wide.shotCamera = SceneTest.Add<Camera>(first, "WideCamera");
+				close.shotCamera = SceneTest.Add<Camera>(first, "CloseCamera");
 				Host.SetField(wide, "duration", 0.4f);
 				Host.SetField(close, "firetime", 0.4f);
 				Host.SetField(close, "duration", 0.6f);
-				TriggerCutsceneEvent half = F.Add<TriggerCutsceneEvent>(first, "Half");
+				TriggerCutsceneEvent half = SceneTest.Add<TriggerCutsceneEvent>(first, "Half");
 				Host.SetField(half, "firetime", 0.5f);
 				Host.SetField(half, "_eventName", "Half");
-				CinemaAudioOverride voice = F.Add<CinemaAudioOverride>(first, "Voice");
+				CinemaAudioOverride voice = SceneTest.Add<CinemaAudioOverride>(first, "Voice");
 				Host.SetField(voice, "firetime", 0.1f);
 				Host.SetField(voice, "duration", 0.6f);
 				Host.SetField(voice, "_textKey", Line1);
-				F.Root<WaitForDuration>(first, "Actor", false).Duration = 5f;
-				ActorTrackGroup track = F.Add<ActorTrackGroup>(first, "ActorTrack");
+				SceneTest.Root<WaitForDuration>(first, "Actor", false).Duration = 5f;
+				ActorTrackGroup track = SceneTest.Add<ActorTrackGroup>(first, "ActorTrack");
 				Host.SetField(track, "actor", first.transform.Find("Actor"));
-				Host.SetField(F.Add<ActionRootStarter>(track.gameObject, "Play"), "firetime", 0.2f);
+				Host.SetField(SceneTest.Add<ActionRootStarter>(track.gameObject, "Play"), "firetime", 0.2f);
 				return first;
 			});
 			Host.RegisterPrefab("Fade", () => {
 				GameObject fade = new GameObject("Fade");
 				fade.AddComponent<ActionRoot>();
 				fade.AddComponent<PingPongGroup>();
-				F.Add<WaitForDuration>(fade, "Hold").Duration = 0.2f;
+				SceneTest.Add<WaitForDuration>(fade, "Hold").Duration = 0.2f;
 				return fade;
 			});
-			F.RegisterRoom<UiObject>("MainGame_Ui", hud => F.Add<TextMeshPro>(hud.gameObject, "InfoText"));
-			F.RegisterRoom<CutsceneUi>("MainGame_Cutscene", ui => {
-				Panel = F.Child(ui.gameObject, "DialoguePanel");
-				Subtitle = F.Add<TextMeshPro>(Panel, "DialogueText");
+			SceneTest.RegisterRoom<UiObject>("MainGame_Ui", hud => SceneTest.Add<TextMeshPro>(hud.gameObject, "InfoText"));
+			SceneTest.RegisterRoom<CutsceneUi>("MainGame_Cutscene", ui => {
+				Panel = SceneTest.Child(ui.gameObject, "DialoguePanel");
+				Subtitle = SceneTest.Add<TextMeshPro>(Panel, "DialogueText");
 				Subtitle.gameObject.AddComponent<Shared.Dialogue>();
 				Host.SetField(ui, "_dialogueObject", Panel);
 				Host.SetField(ui, "_dialogueTextMesh", Subtitle);
-				Host.SetField(ui, "_pauseButton", F.Button(ui.gameObject, "PauseButton", new Vector3(3f, 2f, 0f)));
-				Host.SetField(ui, "_infoTextSprite", F.Add<tk2dSprite>(ui.gameObject, "InfoBackdrop"));
-				Host.SetField(ui, "_infoTextMesh", F.Add<TextMeshPro>(ui.gameObject, "InfoText"));
+				Host.SetField(ui, "_pauseButton", SceneTest.Button(ui.gameObject, "PauseButton", new Vector3(3f, 2f, 0f)));
+				Host.SetField(ui, "_infoTextSprite", SceneTest.Add<tk2dSprite>(ui.gameObject, "InfoBackdrop"));
+				Host.SetField(ui, "_infoTextMesh", SceneTest.Add<TextMeshPro>(ui.gameObject, "InfoText"));
 			});
 		}
 
 		public void Load()
 		{
-			Scene = F.LoadScene<MainGameScene>(scene => {
-				GameObject second = F.Child(scene, "SecondCutscene");
+			Scene = SceneTest.LoadScene<MainGameScene>(scene => {
+				GameObject second = SceneTest.Child(scene, "SecondCutscene");
 				Host.SetField(second.AddComponent<Cutscene>(), "duration", 0.5f);
-				F.Add<DirectorGroup>(second, "Director");
+				SceneTest.Add<DirectorGroup>(second, "Director");
 				second.SetActive(false);
-				Events = F.Root<CutsceneSequenceGroup>(scene, "SceneEvents", false);
+				Events = SceneTest.Root<CutsceneSequenceGroup>(scene, "SceneEvents", false);
 				Host.SetField(scene.GetComponent<MainGameScene>(), "_sceneEvents", Events);
 				Host.SetField(Events, "_transitionPrefab", Resources.Load<PingPongGroup>("Fade"));
-				GameObject both = F.Add<ParallelGroup>(Events.gameObject, "Both").gameObject;
-				Host.SetField(F.Add<PlayCutsceneAtPath>(both, "PlayFirst"), "_path", "First");
-				Host.SetField(F.Add<PlayCutscene>(both, "PlaySecond"), "_cutscenePrefab", second);
-				ActionTextSelector line = F.Add<ActionTextSelector>(Events.gameObject, "SayLine2");
+				GameObject both = SceneTest.Add<ParallelGroup>(Events.gameObject, "Both").gameObject;
+				Host.SetField(SceneTest.Add<PlayCutsceneAtPath>(both, "PlayFirst"), "_path", "First");
+				Host.SetField(SceneTest.Add<PlayCutscene>(both, "PlaySecond"), "_cutscenePrefab", second);
+				ActionTextSelector line = SceneTest.Add<ActionTextSelector>(Events.gameObject, "SayLine2");
 				line.TextKey = Line2;
 				line.gameObject.AddComponent<PlayDialogue>();
-				Listener = F.Root<WaitForCutsceneEvent>(scene, "Listener");
+				Listener = SceneTest.Root<WaitForCutsceneEvent>(scene, "Listener");
 				Listener.EventName = "Half";
 			}, "Cutscenes");
 			new GameObject("Recorder").AddComponent<Recorder>().Scene = this;

@@ -103,9 +103,8 @@ namespace CinemaDirector
 		/// <summary>The items below the cutscene in order of fire time (backwards when not forward).</summary>
 		List<TimelineItem> items(bool forward)
 		{
-			var list = new List<TimelineItem>(GetComponentsInChildren<TimelineItem>());
 			var sorted = new List<TimelineItem>();
-			foreach (TimelineItem item in list)
+			foreach (TimelineItem item in GetComponentsInChildren<TimelineItem>())
 			{
 				int at = 0;
 				while (at < sorted.Count && sorted[at].Firetime <= item.Firetime) at++;

@@ -6,10 +6,7 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get; internal set; }
     }
 
     [Flags]
@@ -87,7 +84,7 @@ namespace UnityEngine
         // Slab test of a ray against an axis-aligned box; a ray starting inside does not hit, as in Unity.
         internal static bool Slab(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, float maxDistance, out float distance, out Vector3 normal)
         {
-            float[] o = A(origin), d = A(dir), lo = A(min), hi = A(max), n = new float[3];
+            float[] o = ToArray(origin), d = ToArray(dir), lo = ToArray(min), hi = ToArray(max), n = new float[3];
             float tIn = float.NegativeInfinity, tOut = float.PositiveInfinity;
             normal = Vector3.zero; distance = 0f;
             int axisIn = -1; float signIn = 0f;
@@ -100,12 +97,12 @@ namespace UnityEngine
                 if (t2 < tOut) tOut = t2;
             }
             if (axisIn < 0 || tIn > tOut || tIn < 0f || tIn > maxDistance) return false;
-            n[axisIn] = signIn; normal = V(n); distance = tIn;
+            n[axisIn] = signIn; normal = ToVector(n); distance = tIn;
             return true;
         }
 
-        internal static float[] A(Vector3 v) { return new[] { v.x, v.y, v.z }; }
-        internal static Vector3 V(float[] f) { return new Vector3(f[0], f[1], f[2]); }
+        internal static float[] ToArray(Vector3 v) { return new[] { v.x, v.y, v.z }; }
+        internal static Vector3 ToVector(float[] f) { return new Vector3(f[0], f[1], f[2]); }
     }
 
     public class BoxCollider : Collider
@@ -161,12 +158,10 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
     }
 
     public class ControllerColliderHit
     {
-        public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
     }
@@ -208,7 +203,7 @@ namespace UnityEngine
                 if (c != this && !c.isTrigger && c.gameObject != gameObject && !Physics.GetIgnoreLayerCollision(gameObject.layer, c.gameObject.layer))
                     obstacles.Add(c);
             Bounds start = bounds;
-            float[] lo = A(start.min), hi = A(start.max), m = A(motion);
+            float[] lo = ToArray(start.min), hi = ToArray(start.max), m = ToArray(motion);
             var flags = CollisionFlags.None;
             var hits = new List<ControllerColliderHit>();
             foreach (int a in new[] { 1, 0, 2 })
@@ -219,7 +214,7 @@ namespace UnityEngine
                 foreach (var c in obstacles)
                 {
                     Bounds ob = c.bounds;
-                    float[] olo = A(ob.min), ohi = A(ob.max);
+                    float[] olo = ToArray(ob.min), ohi = ToArray(ob.max);
                     if (!OverlapOthers(lo, hi, olo, ohi, a)) continue;
                     if (d > 0f && hi[a] <= olo[a] + Contact && hi[a] + d > olo[a]) { d = olo[a] - hi[a]; blocker = c; }
                     else if (d < 0f && lo[a] >= ohi[a] - Contact && lo[a] + d < ohi[a]) { d = ohi[a] - lo[a]; blocker = c; }
@@ -230,18 +225,18 @@ namespace UnityEngine
                 float[] n = new float[3]; n[a] = m[a] < 0f ? 1f : -1f;
                 Bounds bb = blocker.bounds;
                 // The contact point: the blocker's face point nearest the controller's centre.
-                float[] p = A(Vector3.Max(bb.min, Vector3.Min(bb.max, (V(lo) + V(hi)) * 0.5f)));
-                p[a] = m[a] < 0f ? A(bb.max)[a] : A(bb.min)[a];
-                hits.Add(new ControllerColliderHit { collider = blocker, point = V(p), normal = V(n) });
+                float[] p = ToArray(Vector3.Max(bb.min, Vector3.Min(bb.max, (ToVector(lo) + ToVector(hi)) * 0.5f)));
+                p[a] = m[a] < 0f ? ToArray(bb.max)[a] : ToArray(bb.min)[a];
+                hits.Add(new ControllerColliderHit { point = ToVector(p), normal = ToVector(n) });
             }
             // Standing on something counts as below even without downward motion.
             if ((flags & CollisionFlags.Below) == 0 && m[1] <= 0f)
                 foreach (var c in obstacles)
                 {
                     Bounds ob = c.bounds;
-                    if (OverlapOthers(lo, hi, A(ob.min), A(ob.max), 1) && Math.Abs(lo[1] - ob.max.y) <= Contact) { flags |= CollisionFlags.Below; break; }
+                    if (OverlapOthers(lo, hi, ToArray(ob.min), ToArray(ob.max), 1) && Math.Abs(lo[1] - ob.max.y) <= Contact) { flags |= CollisionFlags.Below; break; }
                 }
-            transform.position += V(lo) - start.min;
+            transform.position += ToVector(lo) - start.min;
             collisionFlags = flags;
             foreach (var hit in hits) gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
             return flags;
@@ -287,11 +282,11 @@ namespace UnityEngine
             foreach (var c in LiveColliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                float dist; Vector3 n;
-                if (c.Intersect(origin, dir, maxDistance, out dist, out n) && (!found || dist < hitInfo.distance))
+                float dist;
+                if (c.Intersect(origin, dir, maxDistance, out dist, out _) && (!found || dist < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * dist, normal = n, distance = dist, collider = c };
+                    hitInfo = new RaycastHit { distance = dist };
                 }
             }
             return found;
@@ -357,9 +352,9 @@ namespace UnityEngine
             }
             if (other == null) { body.transform.position += move; return; }
             body.velocity = Vector3.zero;
-            body.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = other }, SendMessageOptions.DontRequireReceiver);
+            body.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
             if (other.gameObject.activeInHierarchy)
-                other.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = mine }, SendMessageOptions.DontRequireReceiver);
+                other.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
         }
     }
 }

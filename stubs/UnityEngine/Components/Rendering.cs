@@ -116,17 +116,17 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        bool m_Playing = true, m_Paused;
+        bool m_Playing = true;
         public bool isPlaying { get { return m_Playing; } }
 
         public void Play(bool withChildren)
         {
-            foreach (var p in Systems(withChildren)) { p.m_Playing = true; p.m_Paused = false; }
+            foreach (var p in Systems(withChildren)) p.m_Playing = true;
         }
 
         public void Pause(bool withChildren)
         {
-            foreach (var p in Systems(withChildren)) if (p.m_Playing) { p.m_Playing = false; p.m_Paused = true; }
+            foreach (var p in Systems(withChildren)) p.m_Playing = false;
         }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
